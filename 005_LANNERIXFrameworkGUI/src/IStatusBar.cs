@@ -1,7 +1,5 @@
 namespace LANNERIX.Framework.GUI
 {
-	using LANNERIX.Framework.RES;
-
 	#region IContainer
 	/// <summary>
 	/// 容器接口
@@ -33,6 +31,15 @@ namespace LANNERIX.Framework.GUI
 	}
 	#endregion
 
+	#region IView
+	/// <summary>
+	/// 视图
+	/// </summary>
+	public interface IView : IContainerItem
+	{
+	}
+	#endregion
+
 	#region IViewContainer
 
 	/// <summary>
@@ -55,7 +62,23 @@ namespace LANNERIX.Framework.GUI
 	/// </summary>
 	public interface IViewGroup : IViewContainer, IContainer
 	{
-		void Add(IView view, WeifenLuo.WinFormsUI.DockAlignment align, double proportion);
+		void Add(IView view, WeifenLuo.WinFormsUI.Docking.DockAlignment align, double proportion);
+	}
+
+	/// <summary>
+	/// A view container whose views open as tabs; text names the tab.
+	/// </summary>
+	public interface ITabbedView : IViewContainer, IContainerItem
+	{
+		void Add(IView view, string text);
+	}
+
+	#endregion
+
+	#region ICommandBarItem
+
+	public interface ICommandBarItem : IContainerItem
+	{
 	}
 
 	#endregion
@@ -89,6 +112,14 @@ namespace LANNERIX.Framework.GUI
 		void Add(ICommandBar commandBar);
 		void Remove(ICommandBar commandBar);
 	}
+	#endregion
+
+	#region IStatusBarItem
+
+	public interface IStatusBarItem : IContainerItem
+	{
+	}
+
 	#endregion
 
 	#region IStatusBar

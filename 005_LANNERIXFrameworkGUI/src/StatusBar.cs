@@ -11,7 +11,7 @@ namespace LANNERIX.Framework.GUI
 	{
 		/// <summary>
 		/// items is never filled by Add, so Count and the indexer see only what the setter stores;
-		/// Add and Remove work on Controls.
+		/// Add and Remove work on Panels.
 		/// </summary>
 		ArrayList items = new ArrayList();
 
@@ -37,37 +37,37 @@ namespace LANNERIX.Framework.GUI
 		}
 
 		/// <summary>
-		/// Each item must be a Control, or the cast throws InvalidCastException.
+		/// Each item must be a StatusBarPanel, or the cast throws InvalidCastException.
 		/// </summary>
 		public void Add(IStatusBarItem statusBarItem)
 		{
-			this.Controls.Add((Control)statusBarItem);
+			this.Panels.Add((System.Windows.Forms.StatusBarPanel)statusBarItem);
 		}
 
 		public void Add(object value)
 		{
-			this.Controls.Add((Control)value);
+			this.Add((IStatusBarItem)value);
 		}
 
 		public void AddRange(object[] containerItem)
 		{
-			// The array itself must be a Control[] at runtime; an object[] of controls throws.
-			this.Controls.AddRange((Control[])containerItem);
+			// The array itself must be a StatusBarPanel[] at runtime; an object[] of panels throws.
+			this.Panels.AddRange((System.Windows.Forms.StatusBarPanel[])containerItem);
 		}
 
 		public void Remove(IStatusBarItem statusBarItem)
 		{
-			this.Controls.Remove((Control)statusBarItem);
+			this.Panels.Remove((System.Windows.Forms.StatusBarPanel)statusBarItem);
 		}
 
 		public void Remove(object value)
 		{
-			this.Controls.Remove((Control)value);
+			this.Remove((IStatusBarItem)value);
 		}
 
 		public void RemoveAll()
 		{
-			this.Controls.Clear();
+			this.Panels.Clear();
 		}
 	}
 }

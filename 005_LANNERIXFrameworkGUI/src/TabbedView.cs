@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace LANNERIX.Framework.GUI
 {	
@@ -202,14 +202,14 @@ namespace LANNERIX.Framework.GUI
 				}
 				else
 				{					
-					content				= new DockContent();
+					content				= new ViewContent();
 						
 					content.Controls.Add((Control)view);
 				}
 				
 				// Every content added here is restricted to the document area and opens there,
 				// whether it was wrapped or passed in directly.
-				content.DockableAreas	= DockAreas.Document;
+				content.DockAreas		= DockAreas.Document;
 				content.ShowHint		= DockState.Document;
 				
 				if(text!=null)

@@ -1,4 +1,4 @@
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 namespace LANNERIX.Framework.GUI
 {
 	/// <summary>
@@ -12,7 +12,7 @@ namespace LANNERIX.Framework.GUI
 		public TabbedViewContent()
 		{
 			// Sets the area where this tabbed view may reside.
-			DockableAreas		= DockAreas.Document;
+			base.DockAreas		= DockAreas.Document;
 			
 			// Sets its origin.
 			base.ShowHint		= DockState.Document;
@@ -23,10 +23,10 @@ namespace LANNERIX.Framework.GUI
 		/// </summary>
 		public DockAreas DockAreas
 		{
-			// Read-only view of DockableAreas; it hides the inherited settable member by name.
+			// Read-only view of the inherited DockAreas; it hides that settable member by name.
 			get
 			{
-				return this.DockableAreas;
+				return base.DockAreas;
 			}
 		}
 		

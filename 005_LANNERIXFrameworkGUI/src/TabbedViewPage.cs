@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace LANNERIX.Framework.GUI
 {	
@@ -24,8 +24,8 @@ namespace LANNERIX.Framework.GUI
 		{
 			this.AutoScaleBaseSize		= new System.Drawing.Size(5, 13);
 			base.ClientSize				= new System.Drawing.Size(292, 273);
-			this.DockableAreas			= (WeifenLuo.WinFormsUI.DockAreas.Float | WeifenLuo.WinFormsUI.DockAreas.Document);
-			this.ShowHint				= WeifenLuo.WinFormsUI.DockState.Document;
+			this.DockAreas			= (WeifenLuo.WinFormsUI.Docking.DockAreas.Float | WeifenLuo.WinFormsUI.Docking.DockAreas.Document);
+			this.ShowHint				= WeifenLuo.WinFormsUI.Docking.DockState.Document;
 			this.HideOnClose			= true;
 			this.Name					= "TabViewPage";
 		}

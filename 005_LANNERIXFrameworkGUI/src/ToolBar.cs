@@ -54,9 +54,9 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="containerItem">The command bar item to add.</param>
 		public void Add(ICommandBarItem containerItem)
 		{
-			// Items go into Controls, not the items list, so Count and the indexer stay empty
-			// after Add.
-			base.Controls.Add((Control)containerItem);
+			// Items go into the strip's Items, not the items list, so Count and the indexer stay
+			// empty after Add.
+			base.Items.Add((ToolStripItem)containerItem);
 		}
 		
 		/// <summary>
@@ -67,16 +67,16 @@ namespace LANNERIX.Framework.GUI
 		/// </param>
 		public void Add(object value)
 		{
-			Controls.Add((Control)value);
+			Items.Add((ToolStripItem)value);
 		}
 
 		/// <summary>
 		///		Adds a range of container item instances to the host container.
 		/// </summary>
-		/// <param name="containerItem">An array of type <see cref="Control"/> to add.</param>
+		/// <param name="containerItem">An array of type <see cref="ToolStripItem"/> to add.</param>
 		public void AddRange(object[] containerItem)
 		{
-			Controls.AddRange((Control[])containerItem);
+			Items.AddRange((ToolStripItem[])containerItem);
 		}
 		
 		/// <summary>
@@ -85,7 +85,7 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="containerItem">The command bar item the remove.</param>
 		public void Remove(ICommandBarItem containerItem)
 		{
-			Controls.Remove((Control)containerItem);
+			Items.Remove((ToolStripItem)containerItem);
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="value">The <see cref="object"/> to remove.</param>
 		public void Remove(object value)
 		{			
-			Controls.Remove((Control)value);
+			Items.Remove((ToolStripItem)value);
 		}
 		
 		/// <summary>
@@ -102,7 +102,7 @@ namespace LANNERIX.Framework.GUI
 		/// </summary>
 		public void RemoveAll()
 		{
-			Controls.Clear();
+			Items.Clear();
 		}
 		
 		#endregion

@@ -6,7 +6,7 @@ namespace LANNERIX.Framework.GUI
 	/// <summary>
 	///		Summary description for ToolBarButton.
 	/// </summary>
-	public class ToolBarButton : System.Windows.Forms.ToolBarButton, ICommandBarItem, ICommandBar
+	public class ToolBarButton : System.Windows.Forms.ToolStripButton, ICommandBarItem, ICommandBar
 	{
 
 		ArrayList	items		= new ArrayList();
@@ -94,9 +94,7 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="containerItem">The command bar the remove.</param>
 		public void Remove(ICommandBarItem containerItem)
 		{
-			// Items that are not Controls fail this cast, so button items cannot be removed this
-			// way.
-			items.Remove((System.Windows.Forms.Control)containerItem);
+			items.Remove(containerItem);
 		}
 
 		/// <summary>

@@ -3,7 +3,7 @@
 using System.ComponentModel;
 using System.Resources;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 #endregion
 
@@ -53,14 +53,14 @@ namespace LANNERIX.Framework.GUI
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(292, 273);
 			this.Controls.Add(this.treeView);
-			this.DockableAreas = WeifenLuo.WinFormsUI.DockAreas.Float |
-			                     WeifenLuo.WinFormsUI.DockAreas.DockLeft |
-			                     WeifenLuo.WinFormsUI.DockAreas.DockRight |
-			                     WeifenLuo.WinFormsUI.DockAreas.DockTop |
-			                     WeifenLuo.WinFormsUI.DockAreas.DockBottom;
+			this.DockAreas = WeifenLuo.WinFormsUI.Docking.DockAreas.Float |
+			                 WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft |
+			                 WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight |
+			                 WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop |
+			                 WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom;
 			this.HideOnClose = true;
 			this.Name = "TreeViewPage";
-			this.ShowHint = WeifenLuo.WinFormsUI.DockState.DockLeft;
+			this.ShowHint = WeifenLuo.WinFormsUI.Docking.DockState.DockLeft;
 			this.ResumeLayout(false);
 		}
 		#endregion

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 
 namespace LANNERIX.Framework.GUI
@@ -21,6 +21,7 @@ namespace LANNERIX.Framework.GUI
 		public ViewContainer()
 		{
 			panel.Dock = DockStyle.Fill;
+			panel.Theme = new Stubs.DefaultDockTheme();
 		}
 		
 		public Control Container
@@ -48,11 +49,11 @@ namespace LANNERIX.Framework.GUI
 					return (ViewContent)view;
 				}
 				
-				// Assumes every content in the panel is a DockContent whose first child is its
-				// wrapped view, and that it is a ViewContent.
+				// Assumes every content in the panel is a ViewContent; a wrapper holds its view as
+				// its first child, and contents without children are passed over.
 				foreach(DockContent i in panel.Contents)
 				{					
-					if(i.Controls[0] == (Control)view)
+					if(i.Controls.Count > 0 && i.Controls[0] == (Control)view)
 					{
 						return (ViewContent)i;
 					}
@@ -69,6 +70,13 @@ namespace LANNERIX.Framework.GUI
 				if(panel.ActiveContent is ViewContent)
 				{
 					return (ViewContent)(panel.ActiveContent);
+				}
+				
+				// Under Mono the panel tracks no focus, so its ActiveContent stays null; the active
+				// document pane still knows which of its contents is in front.
+				if(panel.ActiveDocumentPane != null)
+				{
+					return panel.ActiveDocumentPane.ActiveContent as ViewContent;
 				}
 				
 				return null;

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace LANNERIX.Framework.GUI
 {	
