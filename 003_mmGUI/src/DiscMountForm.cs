@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using MountControler;
+using static mm.GUI.MountControler;
 using dorlafen.Controls.Common;
 using dorlafen.Controls;
 using dorlafen.Controls.Forms;

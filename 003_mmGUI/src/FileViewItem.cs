@@ -1,10 +1,7 @@
 using System.Windows.Forms;
 
-using mm.MountManagment;
-using mm.MDMountPoints;
-using dorlafen.Controls.Common.ControlManager;
+using static dorlafen.Controls.Common.ControlManager;
 using dorlafen.Framework;
-using dorlafen.Framework.Log;
 using dorlafen.Controls.Utils;
 using dorlafen.Controls;
 

@@ -195,19 +195,19 @@ namespace mm.GUI
                 __log.Info("Loading mount module as local");
                 // Only the local constructor receives the writable-mode callback; the service
                 // variant never asks it.
-                ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorLocal(addDel, refreshDel, deleteDel, canUseWritableModeDel, out self));
+                ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorLocal(addDel, refreshDel, deleteDel, canUseWritableModeDel, ref self));
                 __log.Info("Loaded mount module as local");
             }
             else
             {
                 __log.Info("Loading mount module as service");
-                ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorService(addDel, refreshDel, deleteDel, out self));
+                ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorService(addDel, refreshDel, deleteDel, ref self));
                 __log.Info("Loaded mount module as service");
             }
             // A null handle means every later call that passes self would fail, so construction
             // stops here.
             if (self == IntPtr.Zero) throw new Exception("Can't load mount manager");
-            ComplexException.Dispatch(_loader, _mountManagerWraper.MountDriverIsPresent(self, out m_driver_is_present));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.MountDriverIsPresent(self, ref m_driver_is_present));
             if (!m_driver_is_present)
             {
                 __log.Info("Unloading mount module");
@@ -218,7 +218,7 @@ namespace mm.GUI
             bool fValidVersion = false;
             // The native side checks its protocol against ver.ProtocolVersion.Number and answers
             // through fValidVersion; a mismatch aborts construction.
-            ComplexException.Dispatch(_loader, _mountManagerWraper.CheckVersion(self, ver.ProtocolVersion.Number, out fValidVersion));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.CheckVersion(self, ver.ProtocolVersion.Number, ref fValidVersion));
             if (!fValidVersion) throw new Exception("Invalid protocol version");
             ComplexException.Dispatch(_loader, _mountManagerWraper.RefreshLogicalDisks(self));
         }
@@ -265,7 +265,7 @@ namespace mm.GUI
             __log.Info("CalculateMD5 calling for file: " + filePatn);
             IntPtr md5Ptr = new IntPtr();
             Int32 len = 0;
-            ComplexException.Dispatch(_loader, _mountManagerWraper.CalculateMd5(filePatn, out md5Ptr, out len, del));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.CalculateMd5(filePatn, ref md5Ptr, ref len, del));
             if (md5Ptr == IntPtr.Zero) throw new Exception("Invalid md5 data");
             if (len != MD5Length) throw new Exception("Invalid md5 size");
             byte[] md5 = new byte[len];
@@ -300,7 +300,7 @@ namespace mm.GUI
             byte[] md5 = new byte[MD5Length];
             Int32 fValid = 0;
             string imagePath = new string('\0', MaxFilePath);
-            ComplexException.Dispatch(_loader, _mountManagerWraper.UnmountImage(self, mountPoint, imagePath, md5, imagePath.Length, out fValid, diskId));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.UnmountImage(self, mountPoint, imagePath, md5, imagePath.Length, ref fValid, diskId));
             // If the native side fills all 255 characters with no terminator, IndexOf returns -1
             // and Remove throws.
             imagePath = imagePath.Remove(imagePath.IndexOf('\0'));
@@ -327,7 +327,7 @@ namespace mm.GUI
             byte[] md5 = new byte[MD5Length];
             Int32 fValid = 0;
             string imagePath = new string('\0', MaxFilePath);
-            ComplexException.Dispatch(_loader, _mountManagerWraper.UnmountImageAnyway(self, mountPoint, imagePath, md5, imagePath.Length, out fValid, diskId));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.UnmountImageAnyway(self, mountPoint, imagePath, md5, imagePath.Length, ref fValid, diskId));
             imagePath = imagePath.Remove(imagePath.IndexOf('\0'));
             if (deleteDiskPerIdDel != null && fValid != 0)
                 deleteDiskPerIdDel(diskId, md5, imagePath);
@@ -379,7 +379,7 @@ namespace mm.GUI
         {
             __log.Info("Create calling");
             Int32 diskId = 0;
-            ComplexException.Dispatch(_loader, _mountManagerWraper.CreateForensicStorage(self, path, password, size, mountPoint, out diskId));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.CreateForensicStorage(self, path, password, size, mountPoint, ref diskId));
 
             Int32 result = -1;
             do
@@ -413,7 +413,7 @@ namespace mm.GUI
         {
             bool fValue = false;
             __log.Info("CanProvideLog calling");
-            ComplexException.Dispatch(_loader, _mountManagerWraper.CanProvideForensicStorageLog(self, diskId, out fValue));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.CanProvideForensicStorageLog(self, diskId, ref fValue));
             __log.Info("CanProvideLog called");
             return fValue;
         }
@@ -422,7 +422,7 @@ namespace mm.GUI
         {
             long size = 0;
             __log.Info("LogSize calling");
-            ComplexException.Dispatch(_loader, _mountManagerWraper.GetLogSizeForensicStorage(self, mountPoint, out size));
+            ComplexException.Dispatch(_loader, _mountManagerWraper.GetLogSizeForensicStorage(self, mountPoint, ref size));
             __log.Info("LogSize called");
             return size;
         }
@@ -437,8 +437,8 @@ namespace mm.GUI
             string log = "";
             if (size == 0) return log;
             IntPtr str = IntPtr.Zero;
-            int realSize;
-            ComplexException.Dispatch(_loader, _mountManagerWraper.ReadLogForensicStorage(self, mountPoint, out str, position, size, out realSize));
+            int realSize = 0;
+            ComplexException.Dispatch(_loader, _mountManagerWraper.ReadLogForensicStorage(self, mountPoint, ref str, position, size, ref realSize));
             if (str != IntPtr.Zero)
             {
                 log = Marshal.PtrToStringUni(str);
@@ -463,11 +463,11 @@ namespace mm.GUI
             // that diskId.
             if (info != null)
             {
-                ComplexException.Dispatch(_loader, _mountManagerWraper.MountPluginImage(self, imageName, password, pointName, pluginName, pluginFolderName, isPhysicalDrive ? 1 : 0, out diskId, info.md5, info.md5.Length));
+                ComplexException.Dispatch(_loader, _mountManagerWraper.MountPluginImage(self, imageName, password, pointName, pluginName, pluginFolderName, isPhysicalDrive ? 1 : 0, ref diskId, info.md5, info.md5.Length));
             }
             else
             {
-                ComplexException.Dispatch(_loader, _mountManagerWraper.MountPluginImage(self, imageName, password, pointName, pluginName, pluginFolderName, isPhysicalDrive ? 1 : 0, out diskId, null, 0));
+                ComplexException.Dispatch(_loader, _mountManagerWraper.MountPluginImage(self, imageName, password, pointName, pluginName, pluginFolderName, isPhysicalDrive ? 1 : 0, ref diskId, null, 0));
             }
             if (info != null)
             {
@@ -538,7 +538,7 @@ namespace mm.GUI
                 CreateImage(agentID, ImageName, isPhysicalDrive, sidcallback, ref pImage);
                 if (pImage == null || pImage.Ptr == IntPtr.Zero) throw new Exception("Can't create source image");
                 Int32 diskId = 0;
-                ComplexException.Dispatch(_loader, _mountManagerWraper.MountRemoteImage(self, pImage.Ptr, PointName, out diskId));
+                ComplexException.Dispatch(_loader, _mountManagerWraper.MountRemoteImage(self, pImage.Ptr, PointName, ref diskId));
                 pImage.Release();
                 // A reused diskId replaces the earlier session callback instead of making Add
                 // throw.

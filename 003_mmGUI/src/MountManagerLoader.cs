@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MountControler;
+using static mm.GUI.MountControler;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls.Actions;
 using dorlafen.Controls;
@@ -52,7 +52,7 @@ namespace mm.GUI
         void InitMainContainerMenu(IMainControler mainContainer)
         {
             mainContainer.AddMainMenu(_controler.Actions);
-            mainContainer.AddToolStrip(new ActionToolbar("Show Toolbar", mainContainer, _controler.ToolBarActions), WeifenLuo.WinFormsUI.DockState.DockTop);
+            mainContainer.AddToolStrip(new ActionToolbar("Show Toolbar", mainContainer, _controler.ToolBarActions), WeifenLuo.WinFormsUI.Docking.DockState.DockTop);
         }
 
         /// <summary>

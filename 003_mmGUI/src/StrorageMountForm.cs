@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
-using dorlafen.Controls.Common.ControlManager;
+using static dorlafen.Controls.Common.ControlManager;
 using dorlafen.Controls.Utils;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls;

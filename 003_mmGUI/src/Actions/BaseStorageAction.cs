@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using dorlafen.Controls.Actions;
 using dorlafen.Controls.Forms;
-using dorlafen.Framework.CmdProcessing;
 
 namespace mm.GUI.Actions
 {

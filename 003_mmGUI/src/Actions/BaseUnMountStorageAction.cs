@@ -1,5 +1,5 @@
-using MountControler.DiskColection;
-using MountControler;
+using static mm.GUI.MountControler.DiskColection;
+using static mm.GUI.MountControler;
 using dorlafen.Controls.Forms;
 
 namespace mm.GUI.Actions

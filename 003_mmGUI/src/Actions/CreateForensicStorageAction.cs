@@ -1,8 +1,6 @@
 using ver;
 using dorlafen.Controls.Forms;
-using dorlafen.Framework.CmdProcessing;
 using dorlafen.Controls.Actions;
-using FileSystemForensicPlugin.Helpers;
 using dorlafen.Controls.Utils;
 using dorlafen.Controls;
 

@@ -1,5 +1,5 @@
-using MountControler;
-using MountControler.DiskColection;
+using static mm.GUI.MountControler;
+using static mm.GUI.MountControler.DiskColection;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls;
 
@@ -28,7 +28,7 @@ namespace mm.GUI.Actions
                 return false;
             }
             
-            if (this[0].sourceType == SourceType.Free || this[0].sourceType == SourceType.Undefine)
+            if (this[0].sourceType == SourceType.Free || this[0].sourceType == SourceType.Unknown)
             {
                 return false;
             }

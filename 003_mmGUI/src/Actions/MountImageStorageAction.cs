@@ -20,7 +20,7 @@ namespace mm.GUI.Actions
             if(!_pluginMountManager.MountDriverIsPresent)
                 return false;
             
-            if(_pluginMountManager.RegisterType == MountManager.EnumRegisterType.None)
+            if(_pluginMountManager.RegisterType == RegisterType.None)
                 return false;
 
             return base.IsEnable();

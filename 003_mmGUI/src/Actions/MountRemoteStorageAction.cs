@@ -1,5 +1,5 @@
 using System;
-using MountControler;
+using static mm.GUI.MountControler;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls.Actions;
 

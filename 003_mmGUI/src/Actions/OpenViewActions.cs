@@ -2,7 +2,7 @@ using mm.GUI.Views;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls.Actions;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace mm.GUI.Actions
 {

@@ -1,9 +1,9 @@
-using MountControler;
+using static mm.GUI.MountControler;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls;
 using System.Windows.Forms;
 using dorlafen.Controls.Common;
-using MountControler.DiskColection;
+using static mm.GUI.MountControler.DiskColection;
 
 namespace mm.GUI.Actions
 {

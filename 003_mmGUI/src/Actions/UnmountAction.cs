@@ -1,6 +1,6 @@
 using System;
-using MountControler;
-using MountControler.DiskColection;
+using static mm.GUI.MountControler;
+using static mm.GUI.MountControler.DiskColection;
 using System.Collections.Generic;
 using dorlafen.Controls.Forms;
 using dorlafen.Controls;
