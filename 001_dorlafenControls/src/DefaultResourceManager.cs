@@ -75,7 +75,7 @@ namespace dorlafen.Controls
 
 			// Done last, so the global manager is registered only after the icon and string
 			// resources are built.
-			Common.SetControlManager( this );
+			Common.ControlManager.SetControlManager( this );
 		}
 	}
 }

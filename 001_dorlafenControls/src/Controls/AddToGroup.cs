@@ -116,6 +116,7 @@ namespace dorlafen.Controls.Controls
 			this.buttonAdd.Size = new System.Drawing.Size(25, 25);
 			this.buttonAdd.TabIndex = 0;
 			this.buttonAdd.Text = ">>";
+			this.buttonAdd.Click += new EventHandler(buttonAdd_Click);
 			
 			// 
 			// buttonRemove
@@ -125,6 +126,7 @@ namespace dorlafen.Controls.Controls
 			this.buttonRemove.Size = new System.Drawing.Size(25, 25);
 			this.buttonRemove.TabIndex = 0;
 			this.buttonRemove.Text = "<<";
+			this.buttonRemove.Click += new EventHandler(buttonRemove_Click);
 
 			this.Controls.Add(this.panelControl);
 			this.Controls.Add(this.panelSelect);
@@ -216,6 +218,40 @@ namespace dorlafen.Controls.Controls
 				else
 					listAvailable.Items.Add(items[i]);
 			}
+			UpdateSelected();
+		}
+
+		private void buttonAdd_Click(object sender, EventArgs e)
+		{
+			MoveItems(listAvailable, listSelect);
+		}
+
+		private void buttonRemove_Click(object sender, EventArgs e)
+		{
+			MoveItems(listSelect, listAvailable);
+		}
+
+		/// <summary>
+		/// Moves the items picked in one list to the end of the other.
+		/// </summary>
+		private void MoveItems(ListBox from, ListBox to)
+		{
+			foreach (object item in new ArrayList(from.SelectedItems))
+			{
+				from.Items.Remove(item);
+				to.Items.Add(item);
+			}
+			UpdateSelected();
+		}
+
+		/// <summary>
+		/// SelectedIndices holds the Items indices of what the selected list shows, in its order.
+		/// </summary>
+		private void UpdateSelected()
+		{
+			selected.Clear();
+			foreach (object item in listSelect.Items)
+				selected.Add(items.IndexOf(item));
 		}
 
 		#endregion Actions

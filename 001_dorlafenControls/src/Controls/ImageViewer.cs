@@ -185,6 +185,9 @@ namespace dorlafen.Controls.Controls
 						try
 						{
 							b = new Bitmap(temporary);
+							// Mono may return a bitmap for data it cannot decode; reading its size
+							// fails here, not later in the picture box.
+							Size size = b.Size;
 						}
 						catch (Exception )
 						{

@@ -243,7 +243,7 @@ namespace dorlafen.Controls.Controls
 		/// <summary>
 		/// ColumnHeader позволяющий задавать тип значений в колонке и обертку над компаратором
 		/// </summary>
-		public class ColumnHeaderSorter : ColumnHeaderEx
+		public class ColumnHeaderSorter : ColumnHeader
 		{
 			#region Properties
 			public SortingType SortingType

@@ -83,6 +83,7 @@ namespace dorlafen.Controls.Forms {
          this.panelDock.Dock = System.Windows.Forms.DockStyle.Fill;
          this.panelDock.Location = new System.Drawing.Point(0, 0);
          this.panelDock.Name = "panelDock";
+         this.panelDock.Theme = new Stubs.DefaultDockTheme();
          this.panelDock.Size = new System.Drawing.Size(878, 531);
          this.panelDock.TabIndex = 4;
          // 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using dorlafen.Controls.Controls;
 using dorlafen.Controls.Actions;
 using WeifenLuo.WinFormsUI.Docking;
-using Common.ControlManager;
+using static dorlafen.Controls.Common.ControlManager;
 
 namespace dorlafen.Controls.Forms {
    /// <summary>

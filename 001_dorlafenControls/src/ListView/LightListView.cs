@@ -255,12 +255,13 @@ namespace dorlafen.Controls.ListView
 
 		/// <summary>
 		/// The dialog is modal and gets the current updater, which is null before the first
-		/// OnFillList.
+		/// OnFillList; its changes reach the grid on OK.
 		/// </summary>
 		public void OnColumns(object obj)
 		{
 			GridColumnsForm dlg = new GridColumnsForm(this, _updater);
-			dlg.ShowDialog(this);
+			if(dlg.ShowDialog(this) == DialogResult.OK)
+				dlg.Apply();
 		}
 
 		public void OnFitGrid(object obj)

@@ -8,6 +8,8 @@ using System.Collections;
 
 namespace dorlafen.Controls.Utils
 {
+	using ListView = System.Windows.Forms.ListView;
+
 	/// <summary>
 	/// Экспортирует ListView в текстовый файл
 	/// </summary>

@@ -8,7 +8,7 @@ namespace dorlafen.Controls.Views
     /// <summary>
     /// This Control shows the PropertySheet of the parent form.
     /// </summary>
-    public class PropertyView : dorlafen.Controls.Controls.ViewContent
+    public class PropertyView : LANNERIX.Framework.GUI.ViewContent
     {
         /// <summary>
         /// Exposed so the host can choose what the sheet shows. Toolbar and help pane are hidden in
