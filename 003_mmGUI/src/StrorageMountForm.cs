@@ -73,7 +73,7 @@ namespace mm.GUI
 			_mountManager = mountManager;
 
 			InitializeComponent();
-			this.Icon = IconsKeeper.GetIcon(appIconName);
+			this.Icon = dorlafen.Controls.Common.ControlManager.IconsKeeper.GetIcon(appIconName);
 
 			text_path.TextChanged += new EventHandler(text_path_TextChanged);
 			

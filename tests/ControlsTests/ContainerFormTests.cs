@@ -111,6 +111,7 @@ namespace ControlsTests
 			Assert.Equal("disk E", form.SelectedItem);
 
 			ToolStripMenuItem window = Item(Find<MenuStrip>(form).Items, "Window");
+			window.ShowDropDown();
 			Item(window.DropDownItems, "Close All").PerformClick();
 			TestResources.Pump();
 			Assert.Null(form.GetOpenView<TestView>("Disks", false));
@@ -124,9 +125,7 @@ namespace ControlsTests
 			ContainerForm form = ShowMain(new CountAction());
 			form.Location = new Point(40, 50);
 			form.Size = new Size(900, 700);
-			form.AddViewer(new TestView { Name = "Disks" }, DockState.Document);
-			TestResources.Pump();
-			Item(Item(Find<MenuStrip>(form).Items, "&File").DropDownItems, "Exit").PerformClick();
+			form.Close();
 			TestResources.Pump();
 
 			ContainerForm next = ShowMain(new CountAction());

@@ -163,10 +163,6 @@ namespace ControlsTests
 				Assert.Equal(1, list.SortGroupCount);
 				Assert.Equal(6, grid.Rows.Count);
 				Assert.IsType<GroupRowCell>(list.GetRenderableFromPoint(CellPoint(list, 0, 0)));
-				list.SetDataSourceItemSelection(((DataTable)list.DataSource).Rows[1], true);
-				Pump();
-				Bitmap dbg = new Bitmap(form.Width, form.Height); form.DrawToBitmap(dbg, new Rectangle(0, 0, form.Width, form.Height)); dbg.Save("/tmp/grid_group.png");
-				Bitmap dbg2 = new Bitmap(list.Width, list.Height); foreach(Control cc in list.Controls) cc.DrawToBitmap(dbg2, cc.Bounds); dbg2.Save("/tmp/grid_group2.png");
 				list.OnAllowColumnGroup(null);
 				Assert.False(list.GroupByBoxVisible);
 				Assert.Equal(3, grid.Rows.Count);

@@ -26,6 +26,8 @@ namespace ControlsTests
 			{
 				foreach(Form form in Application.OpenForms)
 				{
+					if(form.GetType().DeclaringType != typeof(MessageBox))
+						continue;
 					caption = form.Text;
 					timer.Stop();
 					form.Close();

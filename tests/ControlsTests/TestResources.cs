@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using dorlafen.Controls;
+using dorlafen.Controls.Common;
 
 namespace ControlsTests
 {
@@ -7,11 +8,15 @@ namespace ControlsTests
 	{
 		static DefaultResourceManager _manager;
 
-		/// <summary>The test assembly's blank icon "blank", image "blank.png" and strings.</summary>
+		/// <summary>
+		/// Makes the test assembly's blank icon "blank", image "blank.png" and strings the current
+		/// resources again (other tests install their own).
+		/// </summary>
 		public static DefaultResourceManager Init()
 		{
 			if(_manager == null)
 				_manager = new DefaultResourceManager(typeof(TestResources).Assembly, "ControlsTests.Icons.", "ControlsTests.Images.", "ControlsTests.Headers", "ControlsTests.Messages", "");
+			ControlManager.SetControlManager(_manager);
 			return _manager;
 		}
 

@@ -72,6 +72,10 @@ namespace dorlafen.Controls.Forms {
 
       #region Events
       void ContainerForm_FormClosed(object sender, FormClosedEventArgs e) {
+         // Saved here too: docked views get no FormClosing when the window itself is closed.
+         config.Register("Point",this.Location);
+         config.Register("Size",new Point(this.Size.Width,this.Size.Height));
+         config.Flush();
          IClosedControl control;
          foreach(DockContent item in _list.Values) {
             // Views that implement IClosedControl are marked closed when the main form closes.
@@ -194,6 +198,8 @@ namespace dorlafen.Controls.Forms {
       public void AddViewer(DockContent control,DockState dockState) {
          AddViewer(control);
          control.Show(this.panelDock,dockState);
+         // A shown view is the active one; Mono raises no Enter for a form docked in the panel.
+         control_Enter(control, EventArgs.Empty);
       }
 
       public void AddToolStrip(ToolStrip control,DockState dockState) {
