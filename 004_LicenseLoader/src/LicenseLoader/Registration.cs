@@ -7,6 +7,11 @@ namespace LicenseLoader
     {
         BuildEnum build_;
         LicenseEnum license_;
+        public Registration(BuildEnum build, LicenseEnum license)
+        {
+            build_ = build;
+            license_ = license;
+        }
         public enum BuildEnum
         {
             Undefined = 0,

@@ -37,6 +37,9 @@ namespace dorlafen.Controls.Forms
 			picture.Image = ControlManager.IconsKeeper.GetImage(imageName);
 			this.Icon = ControlManager.IconsKeeper.GetIcon(appIcon);
 			this.Text = headerName;
+			// Mono sizes a window without control box as if it had no caption, then adds one:
+			// the height is set again so the buttons stay inside.
+			this.ClientSize = new Size(this.ClientSize.Width, this.LaterButton.Bottom + 8);
 			this.StartPosition = FormStartPosition.CenterParent;
 			Init();
 		}

@@ -1,0 +1,64 @@
+using System.Windows.Forms;
+using dorlafen.Controls.Forms;
+using mm.GUI;
+using Xunit;
+
+namespace MountTests
+{
+	public class ProgramTests
+	{
+		[Fact]
+		public void StartAsksForRegistrationThenRunsTheMountManagerAsDemo()
+		{
+			bool asked = false;
+			ContainerForm container = Start(() => asked = true);
+			Assert.True(asked);
+			Assert.Equal(RegisterType.Demo, MountManager.Program.loader.MountManager.RegisterType);
+			Assert.Equal("Mount Manager - Demo version", container.Text);
+			Stop(container);
+		}
+
+		[Fact]
+		public void PathSentThroughP2xServerOpensTheMountDialog()
+		{
+			ContainerForm container = Start(() => { });
+			container.Show();
+			new RemotingSpace.Server();
+			string path = null;
+			Ui.WhileModal(delegate
+			{
+				new RemotingSpace.Client().SentShellImagePath("/tmp/disk.img");
+				Ui.Until(() => path != null);
+			}, delegate(Form form)
+			{
+				if (!(form is StrorageMountForm))
+					return;
+				path = form.Controls.Find("text_path", true)[0].Text;
+				form.Close();
+			});
+			Stop(container);
+			Assert.Equal("/tmp/disk.img", path);
+		}
+
+		/// <summary>Program.Start with no arguments, pressing Later on the registration dialog.</summary>
+		static ContainerForm Start(System.Action asked)
+		{
+			ContainerForm container = null;
+			Ui.WhileModal(() => container = MountManager.Program.Start(new string[0]), delegate(Form form)
+			{
+				if (!(form is RegistrationForm))
+					return;
+				asked();
+				((Button)form.Controls["LaterButton"]).PerformClick();
+			});
+			return container;
+		}
+
+		static void Stop(ContainerForm container)
+		{
+			Ui.StopBanner(container.LeftBannerPanel);
+			container.Dispose();
+			MountManagerLoader.Dispose();
+		}
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using dorlafen.Controls;
+
+namespace MountTests
+{
+	static class Ui
+	{
+		public static void UseProgramResources()
+		{
+			new DefaultResourceManager(typeof(MountManager.Program).Assembly, "P2eXplorer.Resources.Icons.", "P2eXplorer.Resources.Images.",
+				"P2eXplorer.Resources.Headers", "P2eXplorer.Resources.Messages", "");
+		}
+
+		/// <summary>
+		/// Stops the rotation timer of the banner on panel, which would otherwise tick for the rest
+		/// of the test run against whatever resources are current (the manager is its picture's
+		/// click handler).
+		/// </summary>
+		public static void StopBanner(Panel panel)
+		{
+			EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel.Controls[0]);
+			object manager = events[typeof(Control).GetField("ClickEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)].Target;
+			((System.Threading.Timer)manager.GetType().GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager)).Dispose();
+		}
+
+		/// <summary>Runs action; every form shown meanwhile is handed to handle on the UI thread.</summary>
+		public static void WhileModal(Action action, Action<Form> handle)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+					if (form.Visible)
+						handle(form);
+			};
+			timer.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				timer.Dispose();
+			}
+		}
+
+		/// <summary>Runs action and returns the text of the message box it shows, closing the box.</summary>
+		public static string Message(Action action)
+		{
+			string text = null;
+			WhileModal(action, delegate(Form form)
+			{
+				FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (field == null)
+					return;
+				text = (string)field.GetValue(form);
+				form.Close();
+			});
+			return text;
+		}
+
+		/// <summary>Pumps messages until done() or ten seconds have passed.</summary>
+		public static void Until(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!done() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+	}
+}
