@@ -42,6 +42,9 @@ namespace mm.GUI
 
         public void Close()
         {
+            m_manager.DeleteDiskPerId -= new MountManager.InternalDeleteMountedDiskPerIdDelegate(m_manager_DeleteDiskPerId);
+            m_manager.DeleteDiskAll -= new MountManager.InternalDeleteMountedDelegate(m_manager_DeleteDiskAll);
+            m_manager.DeleteDisk -= new InternalDeleteMountedDiskDelegate(m_manager_DeleteDisk);
             this.list.Clear();
         }
         /// <summary>
