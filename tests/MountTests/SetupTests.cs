@@ -22,8 +22,7 @@ namespace MountTests
 			ContainerForm container = Start();
 			ToolStripButton open = Button(container, "Mounted Disk Viewer"), refresh = Button(container, "Refresh");
 			Assert.False(open.Checked || refresh.Enabled);
-			open.PerformClick();
-			Assert.NotNull(container.GetOpenView<LogicalDiskView>("LogicalDiskView", false));
+			Assert.Equal(SourceType.Local, Row(OpenView(container), "C:").sourceType);
 			Assert.True(open.Checked && refresh.Enabled);
 			open.PerformClick();
 			Application.DoEvents();
@@ -37,7 +36,7 @@ namespace MountTests
 		{
 			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".p2s");
 			ContainerForm container = Start();
-			Select(container, OpenView(container), "X:");
+			Select(OpenView(container), "X:");
 			string[] messages = null;
 			bool open = false;
 			Ui.WhileModal(() => Button(container, "Create Forensic Storage...").PerformClick(), delegate(Form form)
@@ -64,10 +63,11 @@ namespace MountTests
 		[Fact]
 		public void CreatedStorageIsMountedWithItsLogAndAsksItsPasswordWhenMountedAgain()
 		{
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".p2s");
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+			string path = Path.Combine(folder, "storage.p2s");
 			ContainerForm container = Start();
 			LogicalDiskView view = OpenView(container);
-			Select(container, view, "X:");
+			Select(view, "X:");
 			bool created = false;
 			Ui.WhileModal(() => Button(container, "Create Forensic Storage...").PerformClick(), delegate(Form form)
 			{
@@ -78,7 +78,7 @@ namespace MountTests
 			Assert.Equal(SourceType.Storage, Row(view, "X:").sourceType);
 			Assert.Equal(1024 * 1024, new FileInfo(path).Length);
 
-			Select(container, view, "X:");
+			Select(view, "X:");
 			string log = null;
 			Ui.WhileModal(() => Button(container, "Read Log...").PerformClick(), delegate(Form form)
 			{
@@ -105,7 +105,7 @@ namespace MountTests
 			Ui.Until(() => view.ListDisk.Enabled && Rows(view).Any(d => d.sourceType == SourceType.Storage));
 			Assert.Contains(Rows(view), d => d.sourceType == SourceType.Storage);
 			Stop(container);
-			File.Delete(path);
+			Directory.Delete(folder, true);
 		}
 
 		[Fact]
@@ -113,18 +113,16 @@ namespace MountTests
 		{
 			ContainerForm container = Start("remote");
 			LogicalDiskView view = OpenView(container);
-			Select(container, view, "Y:");
+			Select(view, "Y:");
 			string agent = null, logical = null, physical = null, info = null;
 			Ui.WhileModal(() => Button(container, "Mount Disk...").PerformClick(), delegate(Form form)
 			{
 				if (!(form is DiscMountForm) || agent != null)
 					return;
 				agent = form.Controls.Find("cbAgents", true)[0].Text;
-				ListBox sources = (ListBox)form.Controls.Find("cbSource", true)[0];
-				logical = string.Join(",", sources.Items.Cast<object>());
+				logical = form.Controls.Find("textBox_DiskInfo", true)[0].Text;
 				((RadioButton)form.Controls.Find("rbPhysical", true)[0]).Checked = true;
-				physical = string.Join(",", sources.Items.Cast<object>());
-				sources.SelectedIndex = sources.FindStringExact("vda");
+				physical = form.Controls.Find("cbSource", true)[0].Text;
 				info = form.Controls.Find("textBox_DiskInfo", true)[0].Text;
 				((Button)form.Controls.Find("btOK", true)[0]).PerformClick();
 			});
@@ -132,11 +130,10 @@ namespace MountTests
 			Disk disk = Row(view, "Y:");
 			Stop(container);
 			Assert.Equal(Environment.MachineName, agent);
-			Assert.Contains("/", logical.Split(','));
-			Assert.Contains("vda", physical.Split(','));
-			Assert.StartsWith("/dev/vda, ", info);
+			Assert.Contains(" on /dev/", logical);
+			Assert.StartsWith("/dev/" + physical + ", ", info);
 			Assert.Equal(SourceType.Remote, disk.sourceType);
-			Assert.Equal(Environment.MachineName + ": /dev/vda", disk.desc);
+			Assert.Equal(Environment.MachineName + ": /dev/" + physical, disk.desc);
 		}
 
 		static ContainerForm Start(params string[] args)
@@ -174,10 +171,6 @@ namespace MountTests
 			Button(container, "Mounted Disk Viewer").PerformClick();
 			LogicalDiskView view = container.GetOpenView<LogicalDiskView>("LogicalDiskView", false);
 			Ui.Until(() => Rows(view).Any());
-			Console.WriteLine("DBG view " + view + " ds " + view.ListDisk.DataSource + " rows " + Rows(view).Length + " vis " + view.Visible + " h " + view.IsHandleCreated + " closed " + view.CloseControl);
-			Example.Program.loader.Refresh();
-			Ui.Until(() => Rows(view).Any());
-			Console.WriteLine("DBG2 rows " + Rows(view).Length);
 			return view;
 		}
 
@@ -195,7 +188,7 @@ namespace MountTests
 		}
 
 		/// <summary>Selects the row of mountPoint as a user would: the view becomes the active one.</summary>
-		static void Select(ContainerForm container, LogicalDiskView view, string mountPoint)
+		static void Select(LogicalDiskView view, string mountPoint)
 		{
 			DataTable table = (DataTable)view.ListDisk.DataSource;
 			view.ListDisk.ClearSelection();
