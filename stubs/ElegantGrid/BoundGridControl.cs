@@ -17,7 +17,7 @@ namespace Elegant.Grid
 {
 	public class BoundGridControl : Control, ISupportInitialize
 	{
-		private DataGridView _grid = new DataGridView();
+		private DataGridView _grid = new GridView();
 		private Label _groupByBox = new Label();
 		private ColumnCollection _columns;
 		private List<SortRule> _sortRules = new List<SortRule>();
@@ -421,7 +421,8 @@ namespace Elegant.Grid
 			}
 			_dragColumn = -1;
 			OnMouseUp(new MouseEventArgs(e.Button, e.Clicks, point.X, point.Y, e.Delta));
-			if(e.Button == MouseButtons.Right && ContextMenuStrip != null && !(GetRenderableFromPoint(point) is Cell))
+			Cell cell = GetRenderableFromPoint(point) as Cell;
+			if(e.Button == MouseButtons.Right && ContextMenuStrip != null && (cell == null || cell is GroupRowCell))
 				ContextMenuStrip.Show(this, point);
 		}
 
@@ -467,6 +468,25 @@ namespace Elegant.Grid
 		}
 
 		#endregion Inner grid
+
+		private class GridView : DataGridView
+		{
+			public GridView()
+			{
+				DoubleBuffered = true;
+			}
+
+			// Enter stays on the row: the KeyUp handlers run the row's action with it.
+			protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+			{
+				return e.KeyCode == Keys.Enter || base.ProcessDataGridViewKey(e);
+			}
+
+			protected override bool ProcessDialogKey(Keys keyData)
+			{
+				return (keyData & Keys.KeyCode) == Keys.Enter || base.ProcessDialogKey(keyData);
+			}
+		}
 
 		private class GroupRow
 		{
