@@ -119,11 +119,11 @@ namespace mm.GUI.Views
             // Once the view has closed, refresh results are dropped so nothing is posted to a
             // closed window.
             if (!_closed)
-                if (InvokeRequired)
+                if (IsHandleCreated)
                 {
 
-                    // Called from a worker thread, the fill is queued to the UI thread with
-                    // BeginInvoke, so the caller does not wait for the list to be rebuilt.
+                    // The fill is queued to the UI thread with BeginInvoke, so the caller does not
+                    // wait for the list to be rebuilt (Mono's InvokeRequired is false during Load).
                     BeginInvoke(new MountControler.DiskColectionDeleage(FillList_Inv), new Object[] { col });
                 }
 
