@@ -32,10 +32,13 @@ namespace dorlafen.Controls.Forms {
       public ContainerForm(string appIconName, string text,bool fCloseAllActive) {
          InitializeComponent();
 
-         this.IsMdiContainer = true;
          this.MinimumSize = new Size(800,660);
          this.Icon = IconsKeeper.GetIcon(appIconName);
          this.Text = text;
+         // Joined before any toolbar: Mono's ToolStripPanel misplaces a strip added once laid out,
+         // and grows to all its rows only when not auto-sized (Mono sizes that to one row).
+         toolStripTopPanel.AutoSize = false;
+         toolStripTopPanel.Controls.Add(mainMenu);
 
          this.FormClosed += new FormClosedEventHandler(ContainerForm_FormClosed);
          this.Resize += new EventHandler(ContainerForm_Resize);
@@ -285,7 +288,6 @@ namespace dorlafen.Controls.Forms {
          _actions.Add(ToolBarAction.Build(_toolStrips));
          AddMainMenu(_actions);
          MenuActionBuilder.Build(mainMenu, _menus, _menuactions);
-         toolStripTopPanel.Controls.Add(mainMenu);
          toolStripBottomPanel.Controls.Add(statusStrip.ToolStrip);
          ContainerForm_Resize(null, System.EventArgs.Empty);
          this.config = new Configurator (new XmlStorageManager (System.Reflection.Assembly.GetExecutingAssembly().Location+".config"));
