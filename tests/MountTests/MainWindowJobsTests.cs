@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using dorlafen.Controls.Actions;
+using dorlafen.Controls.Forms;
+using Microsoft.Win32;
+using mm.GUI;
+using mm.GUI.Views;
+using Xunit;
+using Disk = mm.GUI.MountControler.DiskColection.Disk;
+
+namespace MountTests
+{
+	/// <summary>Jobs of the program's main window, run through Program.Start.</summary>
+	public class MainWindowJobsTests
+	{
+		[Fact]
+		public void CalculateMd5IsKeptAcrossRestartsAndChecksAtUnmount()
+		{
+			string config = typeof(MountManagerLoader).Assembly.Location + ".config";
+			string saved = File.Exists(config) ? File.ReadAllText(config) : null;
+			string image = Path.GetTempFileName();
+			File.WriteAllBytes(image, new byte[2048]);
+			try
+			{
+				ContainerForm container = Start();
+				if (!Item(container, "Calculate MD5").Checked)
+					Item(container, "Calculate MD5").PerformClick();
+				Stop(container);
+
+				container = Start();
+				Assert.True(Item(container, "Calculate MD5").Checked);
+				Md5Calculator.ImageInfo info = new Md5Calculator.ImageInfo();
+				info.md5 = System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(image));
+				MountManager.Program.loader.MountManager.Mount(image, "", "M:", "", Path.GetDirectoryName(config) + "/plugins/", false, info);
+				string text = Answer(() => MountManager.Program.loader.MountManager.Unmount("M:", info.diskId), "OK");
+				Stop(container);
+				Assert.Equal(image + " : MD5 has not changed.", text);
+			}
+			finally
+			{
+				if (saved == null)
+					File.Delete(config);
+				else
+					File.WriteAllText(config, saved);
+				File.Delete(image);
+			}
+		}
+
+		[Fact]
+		public void EnableAutorunAsksToRestartAndWritesTheExplorerPolicy()
+		{
+			const string path = @"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer";
+			object saved = Registry.CurrentUser.CreateSubKey(path).GetValue("NoDriveTypeAutoRun");
+			ContainerForm container = Start();
+			try
+			{
+				ToolStripMenuItem item = Item(container, "Enable Autorun");
+				bool was = item.Checked;
+				string question = Answer(() => item.PerformClick(), "No");
+				Assert.StartsWith("You need to restart your computer for changes to take effect.", question);
+				Assert.Equal(!was, item.Checked);
+				Assert.Equal(was ? 255 : 149, Registry.CurrentUser.OpenSubKey(path).GetValue("NoDriveTypeAutoRun"));
+			}
+			finally
+			{
+				Stop(container);
+				RegistryKey key = Registry.CurrentUser.CreateSubKey(path);
+				if (saved == null)
+					key.DeleteValue("NoDriveTypeAutoRun", false);
+				else
+					key.SetValue("NoDriveTypeAutoRun", saved);
+			}
+		}
+
+		[Fact]
+		public void F5RereadsTheDiskList()
+		{
+			ContainerForm container = Start();
+			Disk before = Row(container, "C:");
+			Message key = Message.Create(container.Handle, 0x100, (IntPtr)Keys.F5, IntPtr.Zero);
+			Assert.True(container.PreProcessMessage(ref key));
+			Ui.Until(() => Row(container, "C:") != before);
+			Disk after = Row(container, "C:");
+			Stop(container);
+			Assert.NotSame(before, after);
+			Assert.Equal(SourceType.Local, after.sourceType);
+		}
+
+		// ---- helpers ----
+
+		/// <summary>Program.Start (Later on the registration dialog), shown with its disk list filled.</summary>
+		static ContainerForm Start()
+		{
+			ContainerForm container = null;
+			Ui.WhileModal(() => container = MountManager.Program.Start(new string[0]), delegate(Form form)
+			{
+				if (form is RegistrationForm)
+					((Button)form.Controls["LaterButton"]).PerformClick();
+			});
+			container.Show();
+			Ui.Until(() => Row(container, "C:") != null && View(container).ListDisk.Enabled);
+			return container;
+		}
+
+		/// <summary>Closes the window as the user does (its settings are saved) and releases the manager.</summary>
+		static void Stop(ContainerForm container)
+		{
+			Ui.StopBanner(container.LeftBannerPanel);
+			container.Close();
+			MountManagerLoader.Dispose();
+		}
+
+		static LogicalDiskView View(ContainerForm container)
+		{
+			return container.GetOpenView<LogicalDiskView>("LogicalDiskView", false);
+		}
+
+		static Disk Row(ContainerForm container, string mountPoint)
+		{
+			DataTable table = View(container).ListDisk.DataSource as DataTable;
+			return table == null ? null : table.Rows.Cast<DataRow>().Select(r => (Disk)((DataValue)r[0]).Parent).FirstOrDefault(d => d.mountPoint == mountPoint);
+		}
+
+		static ToolStripMenuItem Item(ContainerForm container, string text)
+		{
+			ToolStripPanel top = (ToolStripPanel)container.Controls["toolStripTopPanel"];
+			return top.Controls.OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>()
+				.SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
+		}
+
+		/// <summary>Runs action, pressing the button named answer on the message box it shows; returns the box's text.</summary>
+		static string Answer(Action action, string answer)
+		{
+			string text = null;
+			Ui.WhileModal(action, delegate(Form form)
+			{
+				FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (field == null || text != null)
+					return;
+				text = (string)field.GetValue(form);
+				Controls(form).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+			});
+			return text;
+		}
+
+		static IEnumerable<Control> Controls(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				yield return child;
+				foreach (Control inner in Controls(child))
+					yield return inner;
+			}
+		}
+	}
+}
