@@ -142,12 +142,15 @@ namespace Elegant.Grid
 				groupKey = key;
 				_items.Add(rows[index]);
 			}
+			bool hadSelection = _grid.SelectedRows.Count > 0;
 			_rebuilding = true;
 			_grid.Rows.Clear();
 			if(_items.Count > 0 && _grid.Columns.Count > 0)
 				_grid.Rows.Add(_items.Count);
 			_grid.ClearSelection();
 			_rebuilding = false;
+			if(hadSelection)
+				OnSelectionChanged();
 			foreach(Column column in _columns)
 				column.View.HeaderCell.SortGlyphDirection = SortOrder.None;
 			for(int i = _sortGroupCount; i < _sortRules.Count; i++)
