@@ -1,3 +1,4 @@
+using System.Runtime.Remoting.Channels;
 using System.Windows.Forms;
 using dorlafen.Controls.Forms;
 using mm.GUI;
@@ -21,9 +22,12 @@ namespace MountTests
 		[Fact]
 		public void PathSentThroughP2xServerOpensTheMountDialog()
 		{
+			// The channel is machine-wide: while another instance listens on it, Server only logs
+			// and the path would go to that instance. Wait until this process holds it.
+			Ui.Until(() => { new RemotingSpace.Server(); return ChannelServices.GetChannel("ipc") != null; });
+			Assert.NotNull(ChannelServices.GetChannel("ipc"));
 			ContainerForm container = Start(() => { });
 			container.Show();
-			new RemotingSpace.Server();
 			string path = null;
 			Ui.WhileModal(delegate
 			{
@@ -37,6 +41,7 @@ namespace MountTests
 				form.Close();
 			});
 			Stop(container);
+			ChannelServices.UnregisterChannel(ChannelServices.GetChannel("ipc"));
 			Assert.Equal("/tmp/disk.img", path);
 		}
 
