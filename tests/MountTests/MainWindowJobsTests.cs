@@ -28,12 +28,12 @@ namespace MountTests
 			try
 			{
 				ContainerForm container = Start();
-				if (!Item(container, "Calculate MD5").Checked)
-					Item(container, "Calculate MD5").PerformClick();
+				if (!Ui.Item(container, "Calculate MD5").Checked)
+					Ui.Item(container, "Calculate MD5").PerformClick();
 				Stop(container);
 
 				container = Start();
-				Assert.True(Item(container, "Calculate MD5").Checked);
+				Assert.True(Ui.Item(container, "Calculate MD5").Checked);
 				Md5Calculator.ImageInfo info = new Md5Calculator.ImageInfo();
 				info.md5 = System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(image));
 				MountManager.Program.loader.MountManager.Mount(image, "", "M:", "", Path.GetDirectoryName(config) + "/plugins/", false, info);
@@ -59,7 +59,7 @@ namespace MountTests
 			ContainerForm container = Start();
 			try
 			{
-				ToolStripMenuItem item = Item(container, "Enable Autorun");
+				ToolStripMenuItem item = Ui.Item(container, "Enable Autorun");
 				bool was = item.Checked;
 				string question = Answer(() => item.PerformClick(), "No");
 				Assert.StartsWith("You need to restart your computer for changes to take effect.", question);
@@ -96,12 +96,7 @@ namespace MountTests
 		/// <summary>Program.Start (Later on the registration dialog), shown with its disk list filled.</summary>
 		static ContainerForm Start()
 		{
-			ContainerForm container = null;
-			Ui.WhileModal(() => container = MountManager.Program.Start(new string[0]), delegate(Form form)
-			{
-				if (form is RegistrationForm)
-					((Button)form.Controls["LaterButton"]).PerformClick();
-			});
+			ContainerForm container = Ui.Start(null);
 			container.Show();
 			Ui.Until(() => Row(container, "C:") != null && View(container).ListDisk.Enabled);
 			return container;
@@ -124,13 +119,6 @@ namespace MountTests
 		{
 			DataTable table = View(container).ListDisk.DataSource as DataTable;
 			return table == null ? null : table.Rows.Cast<DataRow>().Select(r => (Disk)((DataValue)r[0]).Parent).FirstOrDefault(d => d.mountPoint == mountPoint);
-		}
-
-		static ToolStripMenuItem Item(ContainerForm container, string text)
-		{
-			ToolStripPanel top = (ToolStripPanel)container.Controls["toolStripTopPanel"];
-			return top.Controls.OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>()
-				.SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
 		}
 
 		/// <summary>Runs action, pressing the button named answer on the message box it shows; returns the box's text.</summary>

@@ -18,7 +18,7 @@ namespace MountTests
 		[Fact]
 		public void StartShowsMenuToolbarAndMountedDisksViewUncovered()
 		{
-			ContainerForm container = Start();
+			ContainerForm container = Ui.Start(null);
 			container.Show();
 			LogicalDiskView view = container.GetOpenView<LogicalDiskView>("LogicalDiskView", false);
 			Ui.Until(() => view.ListDisk.DataSource is DataTable);
@@ -30,13 +30,13 @@ namespace MountTests
 			Assert.True(menu.Bottom <= top.Height && toolbar.Bottom <= top.Height);
 			Assert.Empty(container.Controls.OfType<MdiClient>());
 			Assert.Contains(((DataTable)view.ListDisk.DataSource).Rows.Cast<DataRow>(), r => ((MountControler.DiskColection.Disk)((DataValue)r[0]).Parent).mountPoint == "C:");
-			Stop(container);
+			Ui.Stop(container);
 		}
 
 		[Fact]
 		public void StartWithAnImagePathOpensTheMountDialogForIt()
 		{
-			ContainerForm container = Start("/tmp/disk.img");
+			ContainerForm container = Ui.Start(null, "/tmp/disk.img");
 			string path = null;
 			Ui.WhileModal(delegate
 			{
@@ -49,74 +49,49 @@ namespace MountTests
 				path = form.Controls.Find("text_path", true)[0].Text;
 				form.Close();
 			});
-			Stop(container);
+			Ui.Stop(container);
 			Assert.Equal("/tmp/disk.img", path);
 		}
 
 		[Fact]
 		public void ViewMenuFitsGroupsAndOpensTheColumnsOfTheMountedDisks()
 		{
-			ContainerForm container = Start();
+			ContainerForm container = Ui.Start(null);
 			container.Show();
 			LightListView list = container.GetOpenView<LogicalDiskView>("LogicalDiskView", false).ListDisk;
 			Ui.Until(() => list.DataSource is DataTable);
-			Item(container, "Fit Grid").PerformClick();
+			Ui.Item(container, "Fit Grid").PerformClick();
 			Assert.Equal(ColumnAutoSizeMode.None, list.ColumnsAutoSizeMode);
-			Item(container, "Columns Grouping").PerformClick();
+			Ui.Item(container, "Columns Grouping").PerformClick();
 			Assert.True(list.GroupByBoxVisible);
 			bool chooser = false;
-			Ui.WhileModal(Item(container, "Columns...").PerformClick, delegate(Form form)
+			Ui.WhileModal(Ui.Item(container, "Columns...").PerformClick, delegate(Form form)
 			{
 				chooser |= form is ColumnsForm;
 				if (form is ColumnsForm)
 					form.Close();
 			});
-			Stop(container);
+			Ui.Stop(container);
 			Assert.True(chooser);
 		}
 
 		[Fact]
 		public void ExitSavesTheWindowPlaceThatTheNextStartRestores()
 		{
-			ContainerForm container = Start();
+			ContainerForm container = Ui.Start(null);
 			container.Show();
 			container.Location = new Point(60, 70);
 			container.Size = new Size(1000, 700);
 			Ui.StopBanner(container.LeftBannerPanel);
-			Item(container, "Exit").PerformClick();
+			Ui.Item(container, "Exit").PerformClick();
 			Assert.False(container.Visible);
 			MountManagerLoader.Dispose();
 
-			ContainerForm next = Start();
+			ContainerForm next = Ui.Start(null);
 			next.Show();
 			Assert.Equal(new Point(60, 70), next.Location);
 			Assert.Equal(new Size(1000, 700), next.Size);
-			Stop(next);
-		}
-
-		/// <summary>Program.Start, pressing Later on the registration dialog.</summary>
-		static ContainerForm Start(params string[] args)
-		{
-			ContainerForm container = null;
-			Ui.WhileModal(() => container = MountManager.Program.Start(args), delegate(Form form)
-			{
-				if (form is RegistrationForm)
-					((Button)form.Controls["LaterButton"]).PerformClick();
-			});
-			return container;
-		}
-
-		static void Stop(ContainerForm container)
-		{
-			Ui.StopBanner(container.LeftBannerPanel);
-			container.Dispose();
-			MountManagerLoader.Dispose();
-		}
-
-		static ToolStripMenuItem Item(ContainerForm container, string text)
-		{
-			MenuStrip menu = ((ToolStripPanel)container.Controls["toolStripTopPanel"]).Controls.OfType<MenuStrip>().Single();
-			return menu.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
+			Ui.Stop(next);
 		}
 	}
 }

@@ -12,11 +12,11 @@ namespace MountTests
 		public void StartAsksForRegistrationThenRunsTheMountManagerAsDemo()
 		{
 			bool asked = false;
-			ContainerForm container = Start(() => asked = true);
+			ContainerForm container = Ui.Start(() => asked = true);
 			Assert.True(asked);
 			Assert.Equal(RegisterType.Demo, MountManager.Program.loader.MountManager.RegisterType);
 			Assert.Equal("Mount Manager - Demo version", container.Text);
-			Stop(container);
+			Ui.Stop(container);
 		}
 
 		[Fact]
@@ -26,7 +26,7 @@ namespace MountTests
 			// and the path would go to that instance. Wait until this process holds it.
 			Ui.Until(() => { new RemotingSpace.Server(); return ChannelServices.GetChannel("ipc") != null; });
 			Assert.NotNull(ChannelServices.GetChannel("ipc"));
-			ContainerForm container = Start(() => { });
+			ContainerForm container = Ui.Start(null);
 			container.Show();
 			string path = null;
 			Ui.WhileModal(delegate
@@ -40,30 +40,9 @@ namespace MountTests
 				path = form.Controls.Find("text_path", true)[0].Text;
 				form.Close();
 			});
-			Stop(container);
+			Ui.Stop(container);
 			ChannelServices.UnregisterChannel(ChannelServices.GetChannel("ipc"));
 			Assert.Equal("/tmp/disk.img", path);
-		}
-
-		/// <summary>Program.Start with no arguments, pressing Later on the registration dialog.</summary>
-		static ContainerForm Start(System.Action asked)
-		{
-			ContainerForm container = null;
-			Ui.WhileModal(() => container = MountManager.Program.Start(new string[0]), delegate(Form form)
-			{
-				if (!(form is RegistrationForm))
-					return;
-				asked();
-				((Button)form.Controls["LaterButton"]).PerformClick();
-			});
-			return container;
-		}
-
-		static void Stop(ContainerForm container)
-		{
-			Ui.StopBanner(container.LeftBannerPanel);
-			container.Dispose();
-			MountManagerLoader.Dispose();
 		}
 	}
 }

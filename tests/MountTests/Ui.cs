@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using dorlafen.Controls;
+using dorlafen.Controls.Forms;
+using mm.GUI;
 
 namespace MountTests
 {
@@ -25,6 +27,36 @@ namespace MountTests
 			EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel.Controls[0]);
 			object manager = events[typeof(Control).GetField("ClickEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)].Target;
 			((System.Threading.Timer)manager.GetType().GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager)).Dispose();
+		}
+
+		/// <summary>Program.Start, pressing Later on the registration dialog (asked, when given, is told it showed).</summary>
+		public static ContainerForm Start(Action asked, params string[] args)
+		{
+			ContainerForm container = null;
+			WhileModal(() => container = MountManager.Program.Start(args), delegate(Form form)
+			{
+				if (!(form is RegistrationForm))
+					return;
+				if (asked != null)
+					asked();
+				((Button)form.Controls["LaterButton"]).PerformClick();
+			});
+			return container;
+		}
+
+		/// <summary>Ends a window of Program.Start: its banner timer and the shared manager.</summary>
+		public static void Stop(ContainerForm container)
+		{
+			StopBanner(container.LeftBannerPanel);
+			container.Dispose();
+			MountManagerLoader.Dispose();
+		}
+
+		/// <summary>The main menu's item with text.</summary>
+		public static ToolStripMenuItem Item(ContainerForm container, string text)
+		{
+			MenuStrip menu = ((ToolStripPanel)container.Controls["toolStripTopPanel"]).Controls.OfType<MenuStrip>().Single();
+			return menu.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
 		}
 
 		/// <summary>Runs action; every form shown meanwhile is handed to handle on the UI thread.</summary>
