@@ -37,18 +37,7 @@ namespace MountTests
 		public void StartWithAnImagePathOpensTheMountDialogForIt()
 		{
 			ContainerForm container = Ui.Start(null, "/tmp/disk.img");
-			string path = null;
-			Ui.WhileModal(delegate
-			{
-				container.Show();
-				Ui.Until(() => path != null);
-			}, delegate(Form form)
-			{
-				if (!(form is StrorageMountForm))
-					return;
-				path = form.Controls.Find("text_path", true)[0].Text;
-				form.Close();
-			});
+			string path = Ui.MountDialogPath(container.Show);
 			Ui.Stop(container);
 			Assert.Equal("/tmp/disk.img", path);
 		}

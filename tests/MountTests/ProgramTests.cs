@@ -28,18 +28,7 @@ namespace MountTests
 			Assert.NotNull(ChannelServices.GetChannel("ipc"));
 			ContainerForm container = Ui.Start(null);
 			container.Show();
-			string path = null;
-			Ui.WhileModal(delegate
-			{
-				new RemotingSpace.Client().SentShellImagePath("/tmp/disk.img");
-				Ui.Until(() => path != null);
-			}, delegate(Form form)
-			{
-				if (!(form is StrorageMountForm))
-					return;
-				path = form.Controls.Find("text_path", true)[0].Text;
-				form.Close();
-			});
+			string path = Ui.MountDialogPath(() => new RemotingSpace.Client().SentShellImagePath("/tmp/disk.img"));
 			Ui.Stop(container);
 			ChannelServices.UnregisterChannel(ChannelServices.GetChannel("ipc"));
 			Assert.Equal("/tmp/disk.img", path);

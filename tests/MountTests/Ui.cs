@@ -81,6 +81,24 @@ namespace MountTests
 			}
 		}
 
+		/// <summary>Runs action until the mount dialog shows; returns its image path, closing it.</summary>
+		public static string MountDialogPath(Action action)
+		{
+			string path = null;
+			WhileModal(delegate
+			{
+				action();
+				Until(() => path != null);
+			}, delegate(Form form)
+			{
+				if (!(form is mm.GUI.StrorageMountForm))
+					return;
+				path = form.Controls.Find("text_path", true)[0].Text;
+				form.Close();
+			});
+			return path;
+		}
+
 		/// <summary>Runs action and returns the text of the message box it shows, closing the box.</summary>
 		public static string Message(Action action)
 		{

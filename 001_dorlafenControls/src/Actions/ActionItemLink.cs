@@ -33,11 +33,6 @@ namespace dorlafen.Controls.Actions
 			_item.Disposed += new EventHandler(item_Disposed);
 		}
 
-		public IGUIAction Action
-		{
-			get { return _action; }
-		}
-
 		public void UpdateText()
 		{
 			_item.Text = _action.Text;

@@ -17,11 +17,6 @@ namespace dorlafen.Controls.Actions
 			_link = new ActionItemLink(owner, parameter, action, this, new BoolHandler(SetChecked));
 		}
 
-		public IGUIAction Action
-		{
-			get { return _link.Action; }
-		}
-
 		/// <summary>Reads the action's enabled and checked state again.</summary>
 		public void UpdateState()
 		{
@@ -45,11 +40,6 @@ namespace dorlafen.Controls.Actions
 		{
 			_link = new ActionItemLink(owner, parameter, action, this, new BoolHandler(SetChecked));
 			DisplayStyle = Image == null ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.Image;
-		}
-
-		public IGUIAction Action
-		{
-			get { return _link.Action; }
 		}
 
 		public void UpdateState()
