@@ -213,7 +213,7 @@ namespace Elegant.Grid
 			get
 			{
 				ArrayList items = new ArrayList();
-				for(int i = 0; i < _items.Count; i++)
+				for(int i = 0; i < _items.Count && i < _grid.Rows.Count; i++)
 					if(_items[i] is DataRowView && _grid.Rows[i].Selected)
 						items.Add(_items[i]);
 				return items;
@@ -223,7 +223,7 @@ namespace Elegant.Grid
 		/// <summary>item is a DataRowView of the source or its DataRow.</summary>
 		public void SetDataSourceItemSelection(object item, bool selected)
 		{
-			for(int i = 0; i < _items.Count; i++)
+			for(int i = 0; i < _items.Count && i < _grid.Rows.Count; i++)
 			{
 				DataRowView row = _items[i] as DataRowView;
 				if(row != null && (row == item || row.Row == item))

@@ -91,6 +91,22 @@ namespace MountTests
 			Assert.Equal(SourceType.Local, after.sourceType);
 		}
 
+		[Fact]
+		public void AfterCloseAllTheFileMenuOpensWithTheDiskActionsDisabled()
+		{
+			ContainerForm container = Start();
+			View(container).ListDisk.SetDataSourceItemSelection(((DataTable)View(container).ListDisk.DataSource).Rows[0], true);
+			Ui.Item(container, "Close All").PerformClick();
+			ToolStripMenuItem file = (ToolStripMenuItem)Ui.Item(container, "Unmount").OwnerItem;
+			file.ShowDropDown();
+			string[] enabled = file.DropDownItems.OfType<ToolStripMenuItem>().Where(i => i.Enabled).Select(i => i.Text).ToArray();
+			file.HideDropDown();
+			Stop(container);
+			Assert.DoesNotContain("Mount Storage...", enabled);
+			Assert.DoesNotContain("Unmount", enabled);
+			Assert.DoesNotContain("Unmount All", enabled);
+		}
+
 		// ---- helpers ----
 
 		/// <summary>Program.Start (Later on the registration dialog), shown with its disk list filled.</summary>
