@@ -39,16 +39,6 @@ namespace dorlafen.Controls.Actions
 			}
 		}
 
-		public string IconName
-		{
-			get { return _iconName; }
-			set
-			{
-				_iconName = value;
-				OnTextChanged();
-			}
-		}
-
 		public string GroupName
 		{
 			get { return _groupName; }
