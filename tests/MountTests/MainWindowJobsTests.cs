@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using dorlafen.Controls.Actions;
 using dorlafen.Controls.Forms;
@@ -37,7 +35,7 @@ namespace MountTests
 				Md5Calculator.ImageInfo info = new Md5Calculator.ImageInfo();
 				info.md5 = System.Security.Cryptography.MD5.Create().ComputeHash(File.ReadAllBytes(image));
 				MountManager.Program.loader.MountManager.Mount(image, "", "M:", "", Path.GetDirectoryName(config) + "/plugins/", false, info);
-				string text = Answer(() => MountManager.Program.loader.MountManager.Unmount("M:", info.diskId), "OK");
+				string text = Ui.Answer(() => MountManager.Program.loader.MountManager.Unmount("M:", info.diskId), "OK");
 				Stop(container);
 				Assert.Equal(image + " : MD5 has not changed.", text);
 			}
@@ -61,7 +59,7 @@ namespace MountTests
 			{
 				ToolStripMenuItem item = Ui.Item(container, "Enable Autorun");
 				bool was = item.Checked;
-				string question = Answer(() => item.PerformClick(), "No");
+				string question = Ui.Answer(() => item.PerformClick(), "No");
 				Assert.StartsWith("You need to restart your computer for changes to take effect.", question);
 				Assert.Equal(!was, item.Checked);
 				Assert.Equal(was ? 255 : 149, Registry.CurrentUser.OpenSubKey(path).GetValue("NoDriveTypeAutoRun"));
@@ -135,31 +133,6 @@ namespace MountTests
 		{
 			DataTable table = View(container).ListDisk.DataSource as DataTable;
 			return table == null ? null : table.Rows.Cast<DataRow>().Select(r => (Disk)((DataValue)r[0]).Parent).FirstOrDefault(d => d.mountPoint == mountPoint);
-		}
-
-		/// <summary>Runs action, pressing the button named answer on the message box it shows; returns the box's text.</summary>
-		static string Answer(Action action, string answer)
-		{
-			string text = null;
-			Ui.WhileModal(action, delegate(Form form)
-			{
-				FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				if (field == null || text != null)
-					return;
-				text = (string)field.GetValue(form);
-				Controls(form).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
-			});
-			return text;
-		}
-
-		static IEnumerable<Control> Controls(Control parent)
-		{
-			foreach (Control child in parent.Controls)
-			{
-				yield return child;
-				foreach (Control inner in Controls(child))
-					yield return inner;
-			}
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using dorlafen.Controls.Actions;
@@ -102,7 +101,7 @@ namespace MountTests
 			CreateStorage("X:", "x.p2s");
 			File.Delete(Path.Combine(dir, "x.p2s.log"));
 			Select("X:");
-			question = Answer(() => Button("Unmount").PerformClick(), "Yes");
+			question = Ui.Answer(() => Button("Unmount").PerformClick(), "Yes");
 			Ui.Until(() => Cell("X:", "sourceType") == "Free");
 			Assert.Equal("This local disk in currently in use. Are you sure you want to unmount it?", question);
 			Assert.Equal("Free", Cell("X:", "sourceType"));
@@ -110,7 +109,7 @@ namespace MountTests
 			CreateStorage("Y:", "y.p2s");
 			File.Delete(Path.Combine(dir, "y.p2s.log"));
 			Select("Y:");
-			question = Answer(() => Button("Unmount All").PerformClick(), "Yes");
+			question = Ui.Answer(() => Button("Unmount All").PerformClick(), "Yes");
 			Ui.Until(() => Cell("Y:", "sourceType") == "Free");
 			Assert.Equal("One or more local disks are currently in use. Do you really want to unmount all disks?", question);
 			Assert.Equal(0, loader.MountedDiskCount);
@@ -124,11 +123,11 @@ namespace MountTests
 			Assert.True(Calculator.Checked);
 			MountWithForm("M:", image);
 			Select("M:");
-			string kept = Answer(() => Button("Unmount").PerformClick(), "OK");
+			string kept = Ui.Answer(() => Button("Unmount").PerformClick(), "OK");
 			MountWithForm("M:", image);
 			File.AppendAllText(image, "changed");
 			Select("M:");
-			string changed = Answer(() => Button("Unmount").PerformClick(), "OK");
+			string changed = Ui.Answer(() => Button("Unmount").PerformClick(), "OK");
 			Calculator.PerformClick();
 			Assert.Equal(image + " : MD5 has not changed.", kept);
 			Assert.Equal(image + " : MD5 has changed. The source file has changed.", changed);
@@ -141,11 +140,11 @@ namespace MountTests
 			Calculator.PerformClick();
 			MountWithForm("M:", image);
 			Select("M:");
-			string all = Answer(() => Button("Unmount All").PerformClick(), "OK");
+			string all = Ui.Answer(() => Button("Unmount All").PerformClick(), "OK");
 			MountWithForm("M:", image);
 			Calculator.PerformClick();
 			Select("M:");
-			string off = Answer(() => Button("Unmount").PerformClick(), "OK");
+			string off = Ui.Answer(() => Button("Unmount").PerformClick(), "OK");
 			Assert.Equal(image + " : MD5 has not changed.", all);
 			Assert.Null(off);
 			Assert.Equal("Free", Cell("M:", "sourceType"));
@@ -161,7 +160,7 @@ namespace MountTests
 			loader.MountManager.Mount(image, "", "M:", "", PluginsFolder, false, info);
 			Ui.Until(() => Cell("M:", "sourceType") == "Plugin");
 			Select("M:");
-			string text = Answer(() => Button("Unmount").PerformClick(), "OK");
+			string text = Ui.Answer(() => Button("Unmount").PerformClick(), "OK");
 			Calculator.PerformClick();
 			Assert.Equal(image + " : MD5 has not changed.", text);
 		}
@@ -254,7 +253,7 @@ namespace MountTests
 					return;
 				done = true;
 				form.Controls.Find("text_path", true)[0].Text = image;
-				error = Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "OK");
+				error = Ui.Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "OK");
 				if (form.Visible)
 					form.Close();
 			});
@@ -308,12 +307,12 @@ namespace MountTests
 
 		ToolStripButton Button(string text)
 		{
-			return All(container).OfType<ActionToolbar>().First().Items.OfType<ToolStripButton>().First(b => b.Text == text);
+			return Ui.All(container).OfType<ActionToolbar>().First().Items.OfType<ToolStripButton>().First(b => b.Text == text);
 		}
 
 		ToolStripMenuItem Calculator
 		{
-			get { return Items(All(container).OfType<MenuStrip>().First().Items).First(i => i.Text == "Calculate MD5"); }
+			get { return Items(Ui.All(container).OfType<MenuStrip>().First().Items).First(i => i.Text == "Calculate MD5"); }
 		}
 
 		static IEnumerable<ToolStripMenuItem> Items(ToolStripItemCollection items)
@@ -324,34 +323,6 @@ namespace MountTests
 				foreach (ToolStripMenuItem inner in Items(item.DropDownItems))
 					yield return inner;
 			}
-		}
-
-		static IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control child in parent.Controls)
-			{
-				yield return child;
-				foreach (Control inner in All(child))
-					yield return inner;
-			}
-		}
-
-		/// <summary>Runs action, pressing the button named answer on the message box it shows; returns the box's text.</summary>
-		static string Answer(Action action, string answer)
-		{
-			string text = null;
-			bool busy = false;
-			Ui.WhileModal(action, delegate(Form form)
-			{
-				FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				if (field == null || busy || text != null)
-					return;
-				busy = true;
-				text = (string)field.GetValue(form);
-				All(form).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
-				busy = false;
-			});
-			return text;
 		}
 	}
 }

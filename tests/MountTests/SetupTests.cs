@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using dorlafen.Controls.Actions;
 using dorlafen.Controls.Forms;
@@ -97,9 +96,9 @@ namespace MountTests
 				if (!(form is StrorageMountForm) || refused != null)
 					return;
 				form.Controls.Find("textOldPassword", true)[0].Text = "wrong";
-				refused = Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "OK");
+				refused = Ui.Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "OK");
 				form.Controls.Find("textOldPassword", true)[0].Text = "0123456789ab";
-				Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "No");
+				Ui.Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "No");
 			});
 			Assert.Contains("Invalid password", refused);
 			Ui.Until(() => view.ListDisk.Enabled && Rows(view).Any(d => d.sourceType == SourceType.Storage));
@@ -153,17 +152,7 @@ namespace MountTests
 
 		static ToolStripButton Button(ContainerForm container, string text)
 		{
-			return All(container).OfType<ActionToolbar>().First().Items.OfType<ToolStripButton>().First(b => b.Text == text);
-		}
-
-		static System.Collections.Generic.IEnumerable<Control> All(Control parent)
-		{
-			foreach (Control child in parent.Controls)
-			{
-				yield return child;
-				foreach (Control inner in All(child))
-					yield return inner;
-			}
+			return Ui.All(container).OfType<ActionToolbar>().First().Items.OfType<ToolStripButton>().First(b => b.Text == text);
 		}
 
 		static LogicalDiskView OpenView(ContainerForm container)
@@ -205,25 +194,7 @@ namespace MountTests
 			form.Controls.Find("textOldPassword", true)[0].Text = password;
 			form.Controls.Find("textBox_confirm", true)[0].Text = confirm;
 			form.Controls.Find("text_storage_size", true)[0].Text = size;
-			return Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), answer ?? "OK");
-		}
-
-		/// <summary>Runs action, pressing the button named answer on the message box it shows; returns the box's text.</summary>
-		static string Answer(Action action, string answer)
-		{
-			string text = null;
-			bool busy = false;
-			Ui.WhileModal(action, delegate(Form form)
-			{
-				FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				if (field == null || busy)
-					return;
-				busy = true;
-				text = (string)field.GetValue(form);
-				All(form).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
-				busy = false;
-			});
-			return text;
+			return Ui.Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), answer ?? "OK");
 		}
 	}
 }

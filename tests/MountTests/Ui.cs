@@ -114,6 +114,35 @@ namespace MountTests
 			return text;
 		}
 
+		/// <summary>Runs action, pressing the button named answer on the message box it shows; returns the box's text.</summary>
+		public static string Answer(Action action, string answer)
+		{
+			string text = null;
+			bool busy = false;
+			WhileModal(action, delegate(Form form)
+			{
+				FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (field == null || busy || text != null)
+					return;
+				busy = true;
+				text = (string)field.GetValue(form);
+				All(form).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+				busy = false;
+			});
+			return text;
+		}
+
+		/// <summary>Every control below parent, depth first.</summary>
+		public static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				yield return child;
+				foreach (Control inner in All(child))
+					yield return inner;
+			}
+		}
+
 		/// <summary>Pumps messages until done() or ten seconds have passed.</summary>
 		public static void Until(Func<bool> done)
 		{
