@@ -73,6 +73,15 @@ namespace ControlsTests
 			return (T)parent.Controls.Find(name, true)[0];
 		}
 
+		private static MemoryStream Png(int width, int height)
+		{
+			MemoryStream png = new MemoryStream();
+			using (Bitmap bitmap = new Bitmap(width, height))
+				bitmap.Save(png, ImageFormat.Png);
+			png.Position = 0;
+			return png;
+		}
+
 		[Fact]
 		public void HexViewShowsTheDumpOfBytesHexTextUnicodeAndDecimal()
 		{
@@ -99,12 +108,8 @@ namespace ControlsTests
 				ImageViewer viewer = new ImageViewer();
 				form.Controls.Add(viewer);
 				form.Show();
-				MemoryStream png = new MemoryStream();
-				using (Bitmap bitmap = new Bitmap(100, 50))
-					bitmap.Save(png, ImageFormat.Png);
-				png.Position = 0;
 
-				viewer.ShowImage(png);
+				viewer.ShowImage(Png(100, 50));
 				PictureBox box = Find<PictureBox>(viewer, "pictureBox");
 				Pump(() => box.Image != null && box.Visible);
 				// The viewer is 320x286; fitted views use it less 5 pixels on each side.
@@ -115,6 +120,14 @@ namespace ControlsTests
 				Assert.Equal(new Rectangle(5, 5, 552, 276), box.Bounds);
 				viewer.ContextMenu.MenuItems[3].PerformClick();
 				Assert.Equal(new Rectangle(5, 5, 310, 155), box.Bounds);
+
+				// The next image replaces this one on the viewer's own thread.
+				viewer.ContextMenu.MenuItems[0].PerformClick();
+				bool elsewhere = false;
+				box.SizeModeChanged += delegate { elsewhere |= box.InvokeRequired; };
+				viewer.ShowImage(Png(60, 40));
+				Pump(() => box.Image != null && box.Image.Width == 60);
+				Assert.False(elsewhere);
 
 				viewer.Close();
 				Assert.Null(box.Image);
@@ -133,6 +146,16 @@ namespace ControlsTests
 				Label error = Find<Label>(viewer, "lbError");
 				Pump(() => error.Visible);
 				Assert.StartsWith("Can't open file. Error: File format not supported", error.Text);
+
+				// A load that fails while another image waits leaves no stale queue: the next request is shown.
+				viewer.ShowImage(new MemoryStream(new byte[11 << 20]));
+				viewer.ShowImage(Png(30, 30));
+				Pump(() => error.Visible && error.Text.Contains("too big"));
+				Thread.Sleep(200);
+				viewer.ShowImage(Png(20, 10));
+				PictureBox box = Find<PictureBox>(viewer, "pictureBox");
+				Pump(() => box.Image != null && box.Visible);
+				Assert.Equal(new Size(20, 10), box.Image.Size);
 			}
 		}
 

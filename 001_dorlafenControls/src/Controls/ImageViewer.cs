@@ -145,6 +145,8 @@ namespace dorlafen.Controls.Controls
 					SetLoadingState(true);
 
 					current= image;
+					// A stream queued for a run that failed is stale now.
+					next= null;
 			
 					workThread= new Thread(new ThreadStart(ShowImageThread));
 					workThread.Start();
@@ -157,13 +159,17 @@ namespace dorlafen.Controls.Controls
 			try
 			{
 				Image temp= null;
-				if (pictureBox.Image != null)
+				// The box belongs to the UI thread, so the old image is taken out there.
+				this.Invoke(new EmptyHandler(delegate
 				{
-					temp= pictureBox.Image;
-					pictureBox.Image= null;
-					pictureBox.SizeMode= PictureBoxSizeMode.StretchImage;
-					pictureBox.Size= new Size(0, 0);
-				}
+					if (pictureBox.Image != null)
+					{
+						temp= pictureBox.Image;
+						pictureBox.Image= null;
+						pictureBox.SizeMode= PictureBoxSizeMode.StretchImage;
+						pictureBox.Size= new Size(0, 0);
+					}
+				}));
 
 				// Length requires a stream that can report its size.
 				long maxBlock= current.Length;
@@ -172,7 +178,8 @@ namespace dorlafen.Controls.Controls
 
 				// текущий в пам€ть
 				byte[] tb = new byte[maxBlock];
-				current.Read(tb, 0, (int)maxBlock);
+				for (int read= 0, n= 1; read < maxBlock && n > 0; read+= n)
+					n= current.Read(tb, read, (int)maxBlock - read);
 
 				using (MemoryStream temporary = new MemoryStream(tb))
 				{
@@ -217,7 +224,7 @@ namespace dorlafen.Controls.Controls
 			catch (Exception ex)
 			{
 				// After an error ShowNextImage is not posted, so a queued stream is not started by
-				// this run.
+				// this run; the next ShowImage drops it.
 				SetErrorInv(ex);
 			}
 		}
