@@ -197,6 +197,20 @@ namespace ControlsTests
 				Assert.Equal("b c a", list.Order);
 				list.ClickHeader(0);
 				Assert.Equal("a b c", list.Order);
+
+				// PermanentSort keeps the direction it is given, by name and by header.
+				list.PermanentSort(false, "Name");
+				Assert.Equal("c b a", list.Order);
+				list.PermanentSort(false, list.Columns[0]);
+				Assert.Equal("c b a", list.Order);
+				// RestoreLastSorting sorts again after an item changed.
+				list.Items[2].Text = "d";
+				list.RestoreLastSorting();
+				Assert.Equal("d c b", list.Order);
+				// A date column holding text that is no date still sorts.
+				list.Items[1].SubItems[2].Text = "unknown";
+				list.ClickHeader(2);
+				Assert.Equal("b d c", list.Order);
 			}
 		}
 

@@ -115,7 +115,11 @@ namespace dorlafen.Controls.Controls
 				if (CanStartSorting != null)
 					CanStartSorting(ref canStart);
 				if (canStart)
+				{
+					// Cleared first, as in the click handler: the same instance again would not sort.
+					this.ListViewItemSorter = null;
 					ListViewItemSorter = lastComparer;
+				}
 			}
 		}
 
@@ -126,14 +130,13 @@ namespace dorlafen.Controls.Controls
 		/// <param name="columnName">Колнка, по значению которой мы отсортируем</param>
 		public void PermanentSort(bool Ascending, string columnName)
 		{
-			// The click handler then overrides this value. A column other than the last sorted one
-			// always sorts ascending. The same column gets !Ascending. Only the first header whose
-			// text matches is used, and no match means no sort.
+			// The header overload sorts in the given direction. Only the first header whose text
+			// matches is used, and no match means no sort.
 			ascending = Ascending;
 			foreach (ColumnHeader cl in this.Columns)
 				if (cl.Text == columnName)
 				{
-					this.ListViewSorted_ColumnClick(this, new ColumnClickEventArgs(cl.Index));
+					this.PermanentSort(Ascending, cl);
 					break;
 				}
 		}
@@ -144,7 +147,10 @@ namespace dorlafen.Controls.Controls
 		/// <param name="column">Колнка, по значению которой мы отсортируем</param>
 		public void PermanentSort(bool Ascending, System.Windows.Forms.ColumnHeader column)
 		{
-			// Ascending is ignored here, and the direction follows the header-click toggle.
+			// The click handler reverses a second click on the same column, so it is handed that
+			// column in the opposite direction.
+			lastSortedColumn = column.Index;
+			ascending = !Ascending;
 			ListViewSorted_ColumnClick(this, new ColumnClickEventArgs(column.Index));
 		}
 
@@ -362,6 +368,8 @@ namespace dorlafen.Controls.Controls
 					// These early returns skip the negation below.
 					if ("undefined"==temp1 || temp1.Trim()=="")
 					{
+						if ("undefined"==temp2 || temp2.Trim()=="")
+							return 0;
 						return asc ? 1 : -1;
 					}
 					else 
@@ -415,6 +423,7 @@ namespace dorlafen.Controls.Controls
 				// Blank or "undefined" dates are placed like blank values in IntComparer.
 				if ("undefined"==temp1 || temp1.Trim()=="")
 				{
+					if ("undefined"==temp2 || temp2.Trim()=="") return 0;
 					if (!asc) return -1; else return 1;
 				}
 				else 
@@ -422,9 +431,11 @@ namespace dorlafen.Controls.Controls
 				{
 					if (!asc) return 1; else return -1;
 				}
-				// DateTime.Parse uses the current culture, and text it cannot parse throws out of
-				// Compare.
-				int result = System.DateTime.Compare(System.DateTime.Parse(temp1), System.DateTime.Parse(temp2));
+				// DateTime.Parse uses the current culture. Text it cannot parse is compared as text,
+				// as IntComparer does.
+				int result;
+				try{result = System.DateTime.Compare(System.DateTime.Parse(temp1), System.DateTime.Parse(temp2));}
+				catch(FormatException){result = string.Compare(temp1, temp2);}
 				if ( !asc )
 					result = -result;
 				return result;
