@@ -255,6 +255,7 @@ namespace ControlsTests
 				list.Items.Add(new ListViewItem(new string[] { "a.txt", "1" }));
 				list.Items.Add(new ListViewItem(new string[] { "b.txt", "2" })).Checked = true;
 				list.Items.Add(new ListViewItem(new string[] { "c.txt", "3" })).Selected = true;
+				list.Items.Add("d.txt");
 				form.Controls.Add(list);
 				form.Show();
 				string path = Path.GetTempFileName();
@@ -263,7 +264,7 @@ namespace ControlsTests
 					ListViewExportManager.Export(list, path);
 					XmlDocument doc = new XmlDocument();
 					doc.Load(path);
-					Assert.Equal(new string[] { "a.txt", "b.txt", "c.txt" },
+					Assert.Equal(new string[] { "a.txt", "b.txt", "c.txt", "d.txt" },
 						doc.SelectNodes("/root/data/record").Cast<XmlElement>().Select(record => record.GetAttribute("File_Name")));
 
 					ListViewExportManager.Export(list, path, ListViewExportManager.ExportType.Txt, ListViewExportManager.ListType.Checked);

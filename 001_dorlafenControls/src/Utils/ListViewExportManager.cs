@@ -96,9 +96,11 @@ namespace dorlafen.Controls.Utils
 				for(int j = 0; j < list.Columns.Count; j++)
 				{
 					// Spaces become underscores because XML attribute names cannot contain them;
-					// each column text must still be a valid, distinct name.
+					// each column text must still be a valid, distinct name. A column the row has no
+					// sub-item for is written empty.
+					ListViewItem item = col[i] as ListViewItem;
 					record.SetAttribute(list.Columns[j].Text.Replace(' ', '_'), 
-						(col[i] as ListViewItem).SubItems[j].Text);
+						j < item.SubItems.Count ? item.SubItems[j].Text : "");
 				}
 			}
 		}
