@@ -313,6 +313,27 @@ namespace ControlsTests
 				Thread.Sleep(100);
 				Application.DoEvents();
 				Assert.Equal(3, batches.Count);
+
+				// Stop from a worker while the parent's thread hands out a batch: neither thread waits for ever.
+				Thread stopper = null;
+				Thread ui = new Thread(() =>
+				{
+					using (Form other = new Form())
+					{
+						other.Show();
+						UpdateController second = new UpdateController(10, 20, other);
+						second.Update += items => { stopper = new Thread(second.Stop); stopper.Start(); Thread.Sleep(300); };
+						second.AddItem(0);
+						while (stopper == null || stopper.IsAlive)
+						{
+							Application.DoEvents();
+							Thread.Sleep(10);
+						}
+					}
+				});
+				ui.IsBackground = true;
+				ui.Start();
+				Assert.True(ui.Join(10000));
 				Assert.Empty(resources.Errors);
 			}
 		}

@@ -52,15 +52,17 @@ namespace dorlafen.Controls.Controls
 		{
 			try
 			{
+				// The flag is read under the lock, but Invoke waits outside it: a tick on the
+				// parent's thread takes the same lock.
+				bool start;
 				lock(this.syncStoped)
+					start = stoped;
+				if (start)
 				{
-					if (stoped)
-					{
-						// Reading Handle creates the window handle if needed, so that Invoke can
-						// be called.
-						IntPtr handle = parent.Handle;
-						parent.Invoke(new System.Threading.ThreadStart(this.SyncStart));
-					}
+					// Reading Handle creates the window handle if needed, so that Invoke can
+					// be called.
+					IntPtr handle = parent.Handle;
+					parent.Invoke(new System.Threading.ThreadStart(this.SyncStart));
 				}
 			}
 			catch(Exception exc)
@@ -72,11 +74,10 @@ namespace dorlafen.Controls.Controls
 		{
 			try
 			{
-				lock(syncStoped)
-				{
-					IntPtr handle = parent.Handle;
-					parent.Invoke(new System.Threading.ThreadStart(this.SyncStop));	
-				}
+				// Not under syncStoped: a tick on the parent's thread waiting for it would never
+				// run SyncStop. SyncStop sets the flag on that thread.
+				IntPtr handle = parent.Handle;
+				parent.Invoke(new System.Threading.ThreadStart(this.SyncStop));	
 				// Stop discards all items still queued.
 				lock(this.toAdd)
 					this.toAdd.Clear();
