@@ -131,11 +131,11 @@ namespace dorlafen.Controls.Forms
 		private void WaitForm_Closing(object sender, CancelEventArgs e)
 		{
 			lock( sync )
-			{
 				disposed = true;
-				if ( thread != null && thread.IsAlive )
-					thread.Abort();
-			}
+			// Aborted outside the lock: Abort waits for a worker already in its finally block,
+			// which waits for the lock.
+			if ( thread != null && thread.IsAlive )
+				thread.Abort();
 		}
 
 		#endregion

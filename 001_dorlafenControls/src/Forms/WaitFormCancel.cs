@@ -138,11 +138,11 @@ namespace dorlafen.Controls.Forms
 			// Setting the flag under the lock stops the worker's finally block from queuing
 			// another Close.
 			lock( sync )
-			{
 				disposed = true;
-				if ( thread != null && thread.IsAlive )
-					thread.Abort();
-			}
+			// Aborted outside the lock: Abort waits for a worker already in its finally block,
+			// which waits for the lock.
+			if ( thread != null && thread.IsAlive )
+				thread.Abort();
 		}
 
 		private void btn_Cancel_Click(object sender, System.EventArgs e)
