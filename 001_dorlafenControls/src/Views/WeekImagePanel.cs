@@ -235,12 +235,12 @@ namespace dorlafen.Controls.Views
             int length = to - from + 1;
 
             // Left or Right from the button leaves it to 39 or 0 rather than stepping within
-            // 40..47. Left with no position yet starts at the button.
-            if (delta == -1 && _KeyboardIndex < 0)
+            // 40..47. Left or Up with no position yet starts at the button, Right or Down at 0.
+            if (delta < 0 && _KeyboardIndex < 0)
                 _KeyboardIndex = to;
             else if (delta == +1 && _KeyboardIndex > 39)
                 _KeyboardIndex = from;
-            else if (delta == +1 && _KeyboardIndex < 0)
+            else if (delta > 0 && _KeyboardIndex < 0)
                 _KeyboardIndex = 0;
             else if (delta == -1 && _KeyboardIndex > 39)
                 _KeyboardIndex = 39;
