@@ -172,7 +172,8 @@ namespace dorlafen.Controls.Views
                     e.Graphics.DrawLine(borderOuter, x - 3, y - 3, x - 3, y + 13);
                 }
 
-                e.Graphics.FillRectangle(new SolidBrush(_Colors[i]), x, y, 11, 11);
+                using (SolidBrush brush = new SolidBrush(_Colors[i]))
+                    e.Graphics.FillRectangle(brush, x, y, 11, 11);
                 e.Graphics.DrawRectangle(borderOuter, x, y, 11, 11);
 
                 if ((i + 1) % 8 == 0) {
@@ -187,6 +188,9 @@ namespace dorlafen.Controls.Views
             // The button is shown as selected when the current colour is in none of the 40
             // swatches.
             this.DrawMoreColorsButton(e, x, y, Color, 101, !selectMore);
+            borderOuter.Dispose();
+            borderSelected.Dispose();
+            selected.Dispose();
         }
 
 
@@ -371,7 +375,8 @@ namespace dorlafen.Controls.Views
                 e.Graphics.DrawLine(borderOuter, x - 3, y - 3, x - 3, y + 18);
            }
 
-            e.Graphics.FillRectangle(new SolidBrush(color), x + 5, y + 2, 11, 11);
+            using (SolidBrush brush = new SolidBrush(color))
+                e.Graphics.FillRectangle(brush, x + 5, y + 2, 11, 11);
             e.Graphics.DrawRectangle(borderOuter, x + 5, y + 2, 11, 11);
 
             Rectangle rc = new Rectangle(x, y, 137 , 16);
@@ -383,6 +388,10 @@ namespace dorlafen.Controls.Views
                 e.Graphics.DrawRectangle(borderOuter, rc);
                 e.Graphics.DrawString("More Colors...", DefaultFont, textBrush, rc, format);
             }
+            borderOuter.Dispose();
+            borderSelected.Dispose();
+            selectColor.Dispose();
+            textBrush.Dispose();
         }
 
         /// <summary>
