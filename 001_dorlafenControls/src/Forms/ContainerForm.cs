@@ -180,13 +180,13 @@ namespace dorlafen.Controls.Forms {
 
       DockContent activeContent;
       void control_Enter(object sender, EventArgs e) {
-         activeContent = sender as DockContent;
          ISelectedItemManager item;
          item = activeContent as ISelectedItemManager;
-         // Removing before adding keeps the handler from being attached twice when the same view
-         // is entered again.
+         // The view left is detached before the entered one is attached, so the same view entered
+         // again is not attached twice.
          if(item != null)
             item.SelectedItemChanged -= lastselectedItemControl_SelectedItemChanged;
+         activeContent = sender as DockContent;
          item = activeContent as ISelectedItemManager;
          if(item != null)
             item.SelectedItemChanged += new SelectedItemChangedHandler(lastselectedItemControl_SelectedItemChanged);
