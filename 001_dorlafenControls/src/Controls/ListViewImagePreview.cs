@@ -64,15 +64,15 @@ namespace dorlafen.Controls.Controls
 		}
 
 		/// <summary>
-		/// The rectangle is built from Left/Top/Right/Bottom, which are in parent coordinates.
+		/// The whole client area, in the client coordinates ValidateRect takes.
 		/// </summary>
 		private RECT GetWindowRECT()
 		{
 			RECT rect= new RECT();
-			rect.left=this.Left;
-			rect.right=this.Right;
-			rect.top=this.Top;
-			rect.bottom=this.Bottom;
+			rect.left=this.ClientRectangle.Left;
+			rect.right=this.ClientRectangle.Right;
+			rect.top=this.ClientRectangle.Top;
+			rect.bottom=this.ClientRectangle.Bottom;
 			return rect;
 		}
 	}
