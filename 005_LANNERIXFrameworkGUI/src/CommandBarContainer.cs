@@ -75,9 +75,10 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="commandBar">The command bar to add.</param>
 		public void Add(ICommandBar commandBar)
 		{
-			// Command bars are added as child controls only; the items list, and so Count and the
-			// indexer, do not see them.
+			// Command bars are added as child controls and to the items list, which Count and the
+			// indexer read.
 			this.Controls.Add((System.Windows.Forms.Control)commandBar);
+			items.Add(commandBar);
 		}
 		
 		/// <summary>
@@ -88,8 +89,8 @@ namespace LANNERIX.Framework.GUI
 		/// </param>
 		public void Add(object value)
 		{
-			// A MenuBar becomes the host form's main menu instead of a child control; anything
-			// else must be a Control or the cast throws.
+			// A MenuBar is added as a child control and becomes the host form's main menu as well;
+			// anything else must be a Control or the cast throws.
 			MenuBar menuBar	= value as MenuBar;
 			
 			if(menuBar == null)
@@ -98,6 +99,7 @@ namespace LANNERIX.Framework.GUI
 				return;
 			}
 			
+			this.Controls.Add(menuBar);
 			ParentControl.MainMenuStrip		= menuBar;
 		}
 
@@ -107,8 +109,7 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="containerItem">An array of type <see cref="Control"/> to add.</param>
 		public void AddRange(object[] containerItem)
 		{
-			// The array must be a Control array; an object array of controls fails the cast.
-			this.Controls.AddRange((System.Windows.Forms.Control[])containerItem);
+			this.Controls.AddRange((System.Windows.Forms.Control[])new ArrayList(containerItem).ToArray(typeof(System.Windows.Forms.Control)));
 		}
 		
 		/// <summary>
@@ -118,6 +119,7 @@ namespace LANNERIX.Framework.GUI
 		public void Remove(ICommandBar commandBar)
 		{
 			this.Controls.Remove((System.Windows.Forms.Control)commandBar);
+			items.Remove(commandBar);
 		}
 		
 		/// <summary>
@@ -127,6 +129,7 @@ namespace LANNERIX.Framework.GUI
 		public void Remove(object value)
 		{
 			this.Controls.Remove((System.Windows.Forms.Control)value);
+			items.Remove(value);
 		}
 		
 		/// <summary>
@@ -135,6 +138,7 @@ namespace LANNERIX.Framework.GUI
 		public void RemoveAll()
 		{
 			this.Controls.Clear();
+			items.Clear();
 		}
 		#endregion
 		

@@ -10,8 +10,7 @@ namespace LANNERIX.Framework.GUI
 		IStatusBar
 	{
 		/// <summary>
-		/// items is never filled by Add, so Count and the indexer see only what the setter stores;
-		/// Add and Remove work on Panels.
+		/// items keeps what Add stores, for Count and the indexer; Add and Remove also work on Panels.
 		/// </summary>
 		ArrayList items = new ArrayList();
 
@@ -42,6 +41,7 @@ namespace LANNERIX.Framework.GUI
 		public void Add(IStatusBarItem statusBarItem)
 		{
 			this.Panels.Add((System.Windows.Forms.StatusBarPanel)statusBarItem);
+			items.Add(statusBarItem);
 		}
 
 		public void Add(object value)
@@ -51,13 +51,14 @@ namespace LANNERIX.Framework.GUI
 
 		public void AddRange(object[] containerItem)
 		{
-			// The array itself must be a StatusBarPanel[] at runtime; an object[] of panels throws.
-			this.Panels.AddRange((System.Windows.Forms.StatusBarPanel[])containerItem);
+			this.Panels.AddRange((System.Windows.Forms.StatusBarPanel[])new ArrayList(containerItem).ToArray(typeof(System.Windows.Forms.StatusBarPanel)));
+			items.AddRange(containerItem);
 		}
 
 		public void Remove(IStatusBarItem statusBarItem)
 		{
 			this.Panels.Remove((System.Windows.Forms.StatusBarPanel)statusBarItem);
+			items.Remove(statusBarItem);
 		}
 
 		public void Remove(object value)
@@ -68,6 +69,7 @@ namespace LANNERIX.Framework.GUI
 		public void RemoveAll()
 		{
 			this.Panels.Clear();
+			items.Clear();
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace LANNERIX.Framework.GUI
 		IStatusBarItem
 	{
 		/// <summary>
-		/// Unlike StatusBar, this panel keeps children in its own list rather than in Controls.
+		/// Unlike StatusBar, this panel keeps children only in its own list.
 		/// </summary>
 		ArrayList items = new ArrayList();
 		object itemValue;
@@ -77,9 +77,7 @@ namespace LANNERIX.Framework.GUI
 		/// </summary>
 		public void Remove(IStatusBarItem containerItem)
 		{
-			// Only Control instances can be removed; other items make the cast throw, and null
-			// passes through.
-			items.Remove((Control)containerItem);
+			items.Remove(containerItem);
 		}
 
 		/// <summary>
@@ -87,7 +85,7 @@ namespace LANNERIX.Framework.GUI
 		/// </summary>
 		public void Remove(object value)
 		{
-			items.Remove((Control)value);
+			items.Remove(value);
 		}
 
 		/// <summary>

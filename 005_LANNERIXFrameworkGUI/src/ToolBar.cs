@@ -54,9 +54,9 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="containerItem">The command bar item to add.</param>
 		public void Add(ICommandBarItem containerItem)
 		{
-			// Items go into the strip's Items, not the items list, so Count and the indexer stay
-			// empty after Add.
+			// Items go into the strip's Items and into the items list, which Count and the indexer read.
 			base.Items.Add((ToolStripItem)containerItem);
+			items.Add(containerItem);
 		}
 		
 		/// <summary>
@@ -68,6 +68,7 @@ namespace LANNERIX.Framework.GUI
 		public void Add(object value)
 		{
 			Items.Add((ToolStripItem)value);
+			items.Add(value);
 		}
 
 		/// <summary>
@@ -76,7 +77,8 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="containerItem">An array of type <see cref="ToolStripItem"/> to add.</param>
 		public void AddRange(object[] containerItem)
 		{
-			Items.AddRange((ToolStripItem[])containerItem);
+			Items.AddRange((ToolStripItem[])new ArrayList(containerItem).ToArray(typeof(ToolStripItem)));
+			items.AddRange(containerItem);
 		}
 		
 		/// <summary>
@@ -86,6 +88,7 @@ namespace LANNERIX.Framework.GUI
 		public void Remove(ICommandBarItem containerItem)
 		{
 			Items.Remove((ToolStripItem)containerItem);
+			items.Remove(containerItem);
 		}
 
 		/// <summary>
@@ -95,6 +98,7 @@ namespace LANNERIX.Framework.GUI
 		public void Remove(object value)
 		{			
 			Items.Remove((ToolStripItem)value);
+			items.Remove(value);
 		}
 		
 		/// <summary>
@@ -103,6 +107,7 @@ namespace LANNERIX.Framework.GUI
 		public void RemoveAll()
 		{
 			Items.Clear();
+			items.Clear();
 		}
 		
 		#endregion

@@ -103,7 +103,7 @@ namespace LANNERIX.Framework.GUI
 		/// <param name="value">The <see cref="Control"/> to remove.</param>
 		public void Remove(object value)
 		{
-			items.Remove((System.Windows.Forms.Control)value);
+			items.Remove(value);
 		}
 		
 		/// <summary>

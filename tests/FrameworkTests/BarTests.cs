@@ -20,6 +20,30 @@ namespace FrameworkTests
 			Assert.Equal(2, bar.Panels.Count);
 			bar.Remove(panel);
 			Assert.Same(other, bar.Panels[0]);
+
+			panel.Add(other);
+			panel.Remove(other);
+			Assert.Equal(0, panel.Count);
+		}
+
+		[Fact]
+		public void BarsCountAndIndexWhatIsAdded()
+		{
+			StatusBar status = new StatusBar();
+			StatusBarPanel panel = new StatusBarPanel();
+			ToolBar tools = new ToolBar();
+			ToolBarButton button = new ToolBarButton();
+			CommandBarContainer bars = new CommandBarContainer();
+			status.Add(panel);
+			tools.Add(button);
+			bars.Add(tools);
+			Assert.Same(panel, status[0]);
+			Assert.Same(button, tools[0]);
+			Assert.Same(tools, bars[0]);
+			status.Remove(panel);
+			tools.Remove(button);
+			bars.Remove(tools);
+			Assert.Equal(0, status.Count + tools.Count + bars.Count);
 		}
 
 		[Fact]
@@ -35,7 +59,12 @@ namespace FrameworkTests
 
 			save.Add(open);
 			save.Remove(open);
+			save.Add(open);
+			save.Remove((object)open);
 			Assert.Equal(0, save.Count);
+
+			bar.AddRange(new object[] { open });
+			Assert.Same(open, bar.Items[1]);
 		}
 
 		[Fact]
@@ -54,6 +83,11 @@ namespace FrameworkTests
 				Application.DoEvents();
 				Assert.Same(bars, tools.Parent);
 				Assert.Same(menu, form.MainMenuStrip);
+				Assert.Same(bars, menu.Parent);
+
+				Button button = new Button();
+				bars.AddRange(new object[] { button });
+				Assert.Same(bars, button.Parent);
 			}
 		}
 	}
