@@ -60,12 +60,13 @@ namespace LANNERIX.Framework.GUI
 		private void ChangeContainer(IViewContainer container)
 		{
 			// Every view already held is added to the new container as well, so views added before
-			// a container was set still appear once one is assigned.
+			// a container was set still appear once one is assigned; a null container takes none.
 			this.container = container;
 			
 			foreach(object view in this.views)
 			{
-				((IContainer)container).Add(view);
+				if(container!=null)
+					((IContainer)container).Add(view);
 			}
 		}
 
@@ -101,16 +102,15 @@ namespace LANNERIX.Framework.GUI
 		/// <returns></returns>
 		private DockContent GetContent(IView view)
 		{
-			// Matches by the first hosted control, which is the control that Add wrapped; views
-			// passed in as DockContent themselves are matched only if their first child is the
-			// view.
+			// Matches a view passed in as DockContent itself, or the first hosted control, which is
+			// the control that Add wrapped.
 			if(view is Control)
 			{
 				foreach(object i in views)
 				{
 					DockContent content			= (DockContent)i;
 					
-					if(content.Controls[0] == (Control)view)
+					if(content == view || (content.Controls.Count > 0 && content.Controls[0] == (Control)view))
 					{
 						return content;
 					}
@@ -153,9 +153,10 @@ namespace LANNERIX.Framework.GUI
 		{
 			get
 			{
-				// Returns the first child of the hosted content, which is the wrapped view; this
-				// assumes each content holds the view as Controls[0].
-				return (IView)((Control)this.views[index]).Controls[0];
+				// Returns the first child of the hosted content when it is the wrapped view, else the
+				// content itself, which was added directly.
+				Control content	= (Control)this.views[index];
+				return (content.Controls.Count > 0 && content.Controls[0] is IView) ? (IView)content.Controls[0] : (IView)content;
 			}
 			set
 			{
@@ -327,13 +328,13 @@ namespace LANNERIX.Framework.GUI
 		///	</summary>
 		public void RemoveAll()
 		{
-			// Contents are hidden and detached but stay in the list, so Count is unchanged
-			// afterwards.
+			// Contents are hidden, detached and dropped from the list.
 			foreach(DockContent i in views)
 			{
 				i.Hide();
 				i.DockPanel	= null;
 			}
+			views.Clear();
 		}		
 		#endregion
 	}

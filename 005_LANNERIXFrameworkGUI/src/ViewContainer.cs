@@ -148,9 +148,10 @@ namespace LANNERIX.Framework.GUI
 		{
 			get
 			{
-				// Needs an active content that is a ViewContent holding at least one control;
-				// otherwise the getter throws.
-				return (panel.ActiveContent as ViewContent).Controls[0];
+				// The active view: the control the active content wraps, or the content itself when it
+				// holds none; null when no ViewContent is active.
+				ViewContent content	= ActiveContent;
+				return (content == null || content.Controls.Count == 0) ? (object)content : content.Controls[0];
 			}
 			set
 			{
@@ -322,8 +323,8 @@ namespace LANNERIX.Framework.GUI
 		///	</summary>
 		public void RemoveAll()
 		{
-			// Clearing DockPanel changes panel.Contents while it is being enumerated.
-			foreach(DockContent i in panel.Contents)
+			// Clearing DockPanel changes panel.Contents, so a copy of it is enumerated.
+			foreach(DockContent i in new System.Collections.ArrayList(panel.Contents))
 			{
 				i.Hide();
 				i.DockPanel	= null;

@@ -15,6 +15,7 @@ namespace FrameworkTests
 				ViewContainer container = new ViewContainer();
 				form.Controls.Add(container.Container);
 				form.Show();
+				Assert.Null(container.Value);
 				ViewContent first = new ViewContent(), second = new ViewContent();
 				ViewList list = new ViewList();
 				container.Add(first, "first");
@@ -25,6 +26,7 @@ namespace FrameworkTests
 				container.Show(first);
 				Application.DoEvents();
 				Assert.Same(first, container.ActiveContent);
+				Assert.Same(first, container.Value);
 				container.Remove(list);
 				Assert.Equal(2, container.Count);
 
@@ -33,6 +35,9 @@ namespace FrameworkTests
 				group.Add(beside, DockAlignment.Right, 0.5);
 				Assert.Equal(3, container.Count);
 				Assert.Same(first.Pane, beside.Pane.NestedDockingStatus.PreviousPane);
+
+				container.RemoveAll();
+				Assert.Equal(0, container.Count);
 			}
 		}
 
@@ -46,14 +51,22 @@ namespace FrameworkTests
 				form.Show();
 				TabbedView tabs = new TabbedView(container);
 				ViewTree tree = new ViewTree();
+				ViewContent direct = new ViewContent();
 				tabs.Add(tree, "tree");
+				tabs.Add(direct);
 				Assert.Same(tree, tabs[0]);
+				Assert.Same(direct, tabs[1]);
 				Assert.Equal(DockState.Document, ((DockContent)tree.Parent).DockState);
-				Assert.Equal(1, container.Count);
+				Assert.Equal(2, container.Count);
 
 				tabs.Remove(tree);
+				tabs.Remove(direct);
 				Assert.Equal(0, tabs.Count);
 				Assert.Equal(0, container.Count);
+
+				tabs.Add(tree);
+				tabs.RemoveAll();
+				Assert.Equal(0, tabs.Count);
 			}
 		}
 
