@@ -134,6 +134,12 @@ namespace LANNERIX.Framework.GUI
 		*/
 		private void StretchColumnsToFitWidth()
 		{
+			// Auto-sizing runs before the even split, so the split sets the fitted widths.
+			for(int i=0; i<this.Cols; i++)
+			{
+				AutoSizeColumn(i, AutoSizeMinWidth);
+			}
+			
 			if(this.Cols>0)
 			{
 				
@@ -156,12 +162,6 @@ namespace LANNERIX.Framework.GUI
 			for(int i=0; i<this.Rows; i++)
 			{
 				AutoSizeRow(i, AutoSizeMinHeight);
-			}
-			
-			// Auto-sizing runs after the even split and can override those widths.
-			for(int i=0; i<this.Cols; i++)
-			{
-				AutoSizeColumn(i, AutoSizeMinWidth);
 			}
 		}
 
