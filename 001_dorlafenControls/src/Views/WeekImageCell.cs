@@ -62,6 +62,7 @@ namespace dorlafen.Controls.Views
             this.GridControl.BeginUpdate();
 
             try {
+                MessageBox.Show("asdsadada");
                 // The panel's location is the cell content's lower-left corner, converted to
                 // screen coordinates.
                 this._EditorPanel = new WeekImagePanel(this.GridControl.PointToScreen(new Point(this.ContentRectangle.Left, this.ContentRectangle.Bottom)), (Color)this.DataValue, this.GridControl);
