@@ -256,7 +256,7 @@ namespace mm.GUI
 
             // Built from the full path; DriveInfo uses its root to report free space on the target
             // volume.
-            DriveInfo di = new DriveInfo(this.text_path.Text);
+            DriveInfo di = new DriveInfo(Path.GetFullPath(this.text_path.Text));
 
             // The size field is in megabytes; e.g. 100 becomes 100 * 1024 * 1024 = 104857600
             // bytes. The field is limited to 7 characters, so the product fits in a long.

@@ -60,7 +60,8 @@ namespace mm.GUI
 
         void cbSource_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            textBox_DiskInfo.Text = (cbSource.SelectedItem as SourceInfo)._desc;
+            // Clearing the list for another agent or mode leaves no item selected.
+            textBox_DiskInfo.Text = cbSource.SelectedItem == null ? "" : (cbSource.SelectedItem as SourceInfo)._desc;
         }
 
         private void rbLogical_CheckedChanged(object sender, EventArgs e)
@@ -259,6 +260,8 @@ namespace mm.GUI
         {
             // Cleared first so that drives from another agent or mode do not mix in.
             cbSource.Items.Clear();
+            if (cbAgents.SelectedItem == null)
+                return;
 
             if (rbLogical.Checked)
             {

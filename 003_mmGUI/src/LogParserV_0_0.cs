@@ -150,13 +150,13 @@ namespace mm.GUI
         {
             string message = GetMessage(mess);
 
-            if (message.StartsWith(FILE_CLOSE_START_TEXT1))
+            if (message.StartsWith(FILE_CLOSE_START_TEXT1) && message.Contains(FILE_MD5_TEXT))
             {
                 //Файл
                 message = message.Substring(FILE_CLOSE_START_TEXT1.Length);
 
                 // LastIndexOf keeps a file name that itself contains "MD5" whole. The "- 1" drops
-                // the space before "MD5", so the message must contain "MD5".
+                // the space before "MD5"; a close line without "MD5" stays a plain message.
                 int md5Index = message.LastIndexOf(FILE_MD5_TEXT);
 
                 node.FileName = message.Substring(0, md5Index - 1);
@@ -174,7 +174,7 @@ namespace mm.GUI
 
             // The message was already cut after "Close handle for ", so such a line does not match
             // this second prefix as well.
-            if (message.StartsWith(FILE_CLOSE_START_TEXT))
+            if (message.StartsWith(FILE_CLOSE_START_TEXT) && message.Contains(FILE_MD5_TEXT))
             {
                 //Файл
                 message = message.Substring(FILE_CLOSE_START_TEXT.Length);

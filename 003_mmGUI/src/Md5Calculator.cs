@@ -65,7 +65,8 @@ namespace mm.GUI
         private delegate void FinishWorkInvDelegate(ImageInfo info);
         /// <summary>
         /// Unmount callbacks can arrive off the UI thread, so the rehash and its dialog are
-        /// marshalled to the main form.
+        /// marshalled to the main form. It is called once sync_obj is released: Invoke waits for
+        /// the UI thread, which may itself be waiting for sync_obj in StartWork.
         /// </summary>
         private void FinishWorkInv(ImageInfo info)
         {
@@ -143,6 +144,7 @@ namespace mm.GUI
 
         private void m_manager_DeleteDisk(string mountpoint)
         {
+            List<ImageInfo> finished = new List<ImageInfo>();
             lock (sync_obj)
             {
                 // Only the first entry with a matching mountpoint is handled; the break also keeps
@@ -151,26 +153,32 @@ namespace mm.GUI
                 {
                     if (mountpoint == info.mountpoint)
                     {
-                        this.FinishWorkInv(info);
+                        finished.Add(info);
                         this.list.Remove(info);
                         break;
                     }
                 }
             }
+            foreach (ImageInfo info in finished)
+                FinishWorkInv(info);
         }
         private void m_manager_DeleteDiskAll()
         {
+            List<ImageInfo> finished = new List<ImageInfo>();
             lock (sync_obj)
             {
                 foreach (ImageInfo info in this.list)
                 {
-                    FinishWorkInv(info);
+                    finished.Add(info);
                 }
                 this.list.Clear();
             }
+            foreach (ImageInfo info in finished)
+                FinishWorkInv(info);
         }
         private void m_manager_DeleteDiskPerId(Int32 diskId, byte[] md5, string imagePath)
         {
+            List<ImageInfo> finished = new List<ImageInfo>();
             lock (sync_obj)
             {
                 // With nothing tracked, a temporary ImageInfo is built from the native unmount
@@ -181,7 +189,7 @@ namespace mm.GUI
                     info.md5 = md5;
                     info.diskId = diskId;
                     info.filename = imagePath;
-                    FinishWorkInv(info);
+                    finished.Add(info);
                 }
                 else
                 {
@@ -189,7 +197,7 @@ namespace mm.GUI
                     {
                         if (diskId == info.diskId)
                         {
-                            this.FinishWorkInv(info);
+                            finished.Add(info);
                             this.list.Remove(info);
                             break;
                         }
@@ -197,6 +205,8 @@ namespace mm.GUI
                 }
 
             }
+            foreach (ImageInfo info in finished)
+                FinishWorkInv(info);
         }
        
     }

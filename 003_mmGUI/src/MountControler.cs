@@ -525,17 +525,12 @@ namespace mm.GUI
                             _AUTORUN_PATH);
 
                         // The restart question comes before the value is written. Choosing Yes
-                        // runs an immediate reboot and then still tries to write the new value.
+                        // runs an immediate reboot once the new value is written.
                         System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(m_mainContainer.MainForm,
                             "You need to restart your computer for changes to take effect. Do you want to restart now (all mounted images will be unmounted)?",
                             "Zenvador's P2 eXplorer",
                             MessageBoxButtons.YesNo,
                             MessageBoxIcon.Warning);
-
-                        if (result == System.Windows.Forms.DialogResult.Yes)
-                        {
-                            System.Diagnostics.Process.Start("ShutDown", "/r /t 0");
-                        }
 
                         // Any registry or process failure in this block is silently ignored, and
                         // the checked state is then left unchanged.
@@ -548,6 +543,11 @@ namespace mm.GUI
                             key.SetValue(_AUTORUN_VALUE, _DISABLE_AUTORUN);
                         }
                         this.OnCheckedChanged();
+
+                        if (result == System.Windows.Forms.DialogResult.Yes)
+                        {
+                            System.Diagnostics.Process.Start("ShutDown", "/r /t 0");
+                        }
                     }
                     catch
                     {

@@ -166,7 +166,7 @@ namespace mm.GUI
         /// <summary>
         /// When the driver is absent, the constructor destroys the native instance and returns
         /// early without a version check or refresh. MountDriverIsPresent then reads false, and
-        /// self still holds the old pointer.
+        /// Dispose does not destroy self again.
         /// </summary>
         public MountManager(string dllName, IRemoteSourceManager remoteSourceManager, bool fLocal, RegisterType registerType)
         {
@@ -243,7 +243,9 @@ namespace mm.GUI
         public void Dispose()
         {
             __log.Info("Unloading mount module");
-            ComplexException.Dispatch(_loader, _mountManagerWraper.Destructor(self));
+            // Without the driver the constructor has already destroyed the instance.
+            if (m_driver_is_present)
+                ComplexException.Dispatch(_loader, _mountManagerWraper.Destructor(self));
             __log.Info("Unloaded mount module");
 
             ComplexException.Dispatch(_loader, _mountManagerWraper.DeInitializeMount());

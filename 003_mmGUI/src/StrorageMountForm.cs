@@ -302,15 +302,15 @@ namespace mm.GUI
 		private void bt_Browse_Click(object sender, System.EventArgs e)
 		{
 			
-			// The start folder is the last chosen file, or the current directory when none has
-			// been chosen yet.
+			// The start folder is the last chosen file's folder, or the current directory when none
+			// has been chosen yet.
 			if (imagePath.Length == 0)
 			{
 				openFileDialog.InitialDirectory = System.IO.Directory.GetCurrentDirectory();
 			}
 			else
 			{
-				openFileDialog.InitialDirectory = imagePath;
+				openFileDialog.InitialDirectory = Path.GetDirectoryName(imagePath);
 			}
 			if (openFileDialog.ShowDialog(this) == DialogResult.OK)
 			{
@@ -331,6 +331,14 @@ namespace mm.GUI
 		private void btOK_Click(object sender, System.EventArgs e)
 		{
 			_controler.ImagePath = imagePath;
+
+			// Without auto-detect the image is mounted with the chosen plugin, and none may be found.
+			if (!checkBoxAutodetect.Checked && combo_PluginsList.SelectedItem == null)
+			{
+				MessageBox.Show(this, "No plugin is selected to mount the image with",
+					"Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
 			
 			
 			Md5Calculator.ImageInfo md5info = null;

@@ -43,6 +43,27 @@ namespace MountTests
 		}
 
 		[Fact]
+		public void DemoMountDialogWithNoPluginFoundTellsOnOk()
+		{
+			// The test runner's folder holds no plugins, and Demo has no auto-detect.
+			ContainerForm container = Ui.Start(null, "/tmp/disk.img");
+			string text = null;
+			Ui.WhileModal(delegate
+			{
+				container.Show();
+				Ui.Until(() => text != null);
+			}, delegate(Form form)
+			{
+				if (!(form is StrorageMountForm) || text != null)
+					return;
+				text = Ui.Answer(((Button)form.Controls.Find("btOK", true)[0]).PerformClick, "OK");
+				form.Close();
+			});
+			Ui.Stop(container);
+			Assert.Equal("No plugin is selected to mount the image with", text);
+		}
+
+		[Fact]
 		public void ViewMenuFitsGroupsAndOpensTheColumnsOfTheMountedDisks()
 		{
 			ContainerForm container = Ui.Start(null);

@@ -188,6 +188,8 @@ namespace MountTests
 			Assert.Equal(path + ".files/a.txt", file.Source);
 			Assert.StartsWith("Storage created: " + path, nodes[0].Message);
 			Assert.Contains(nodes, n => n.Message == "Storage mounted as X: (read-only)");
+			foreach (string line in new[] { "[10:01:05] Close session", "[10:01:05] Close handle for volume" })
+				Assert.False(LogNodeParserManager.ParseNode(line).IsFile);
 		}
 
 		[Fact]

@@ -37,11 +37,12 @@ namespace MountTests
 			ContainerForm container = Start();
 			Select(OpenView(container), "X:");
 			string[] messages = null;
-			bool open = false;
+			bool open = false, asked = false;
 			Ui.WhileModal(() => Button(container, "Create Forensic Storage...").PerformClick(), delegate(Form form)
 			{
-				if (!(form is CreateForensicStorageForm) || messages != null)
+				if (!(form is CreateForensicStorageForm) || asked)
 					return;
+				asked = true;
 				messages = new string[] {
 					Ok(form, path, "0123456789ab", "0123456789ac", "1", null),
 					Ok(form, path, "short", "short", "1", "No"),
@@ -67,11 +68,14 @@ namespace MountTests
 			ContainerForm container = Start();
 			LogicalDiskView view = OpenView(container);
 			Select(view, "X:");
-			bool created = false;
+			// Each handler acts once: the timer also ticks in the modal loops its own clicks open.
+			bool asked = false;
 			Ui.WhileModal(() => Button(container, "Create Forensic Storage...").PerformClick(), delegate(Form form)
 			{
-				if (form is CreateForensicStorageForm && !created)
-					created = Ok(form, path, "0123456789ab", "0123456789ab", "1", null) == null;
+				if (!(form is CreateForensicStorageForm) || asked)
+					return;
+				asked = true;
+				Ok(form, path, "0123456789ab", "0123456789ab", "1", null);
 			});
 			Ui.Until(() => Row(view, "X:").sourceType == SourceType.Storage);
 			Assert.Equal(SourceType.Storage, Row(view, "X:").sourceType);
@@ -91,10 +95,12 @@ namespace MountTests
 			Button(container, "Unmount").PerformClick();
 			Ui.Until(() => Row(view, "X:").sourceType == SourceType.Free);
 			string refused = null;
+			asked = false;
 			Ui.WhileModal(() => Example.Program.loader.ShowMountFile(path), delegate(Form form)
 			{
-				if (!(form is StrorageMountForm) || refused != null)
+				if (!(form is StrorageMountForm) || asked)
 					return;
+				asked = true;
 				form.Controls.Find("textOldPassword", true)[0].Text = "wrong";
 				refused = Ui.Answer(() => ((Button)form.Controls.Find("btOK", true)[0]).PerformClick(), "OK");
 				form.Controls.Find("textOldPassword", true)[0].Text = "0123456789ab";

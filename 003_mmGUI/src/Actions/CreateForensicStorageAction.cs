@@ -59,6 +59,7 @@ namespace mm.GUI.Actions
         {
             CreateForensicStorageForm form = new CreateForensicStorageForm(this[0].mountPoint, _forensicStorageManager, _appIconName);
             form.ShowDialog(_mainContainer.MainForm);
+            form.Dispose();
         }
     }
 }

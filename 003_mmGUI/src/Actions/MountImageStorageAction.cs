@@ -62,6 +62,7 @@ namespace mm.GUI.Actions
             } finally {
                 Monitor.Exit(syncObject);
             }
+            f.Dispose();
         }
 
         /// <summary>

@@ -45,6 +45,7 @@ namespace mm.GUI.Actions
             // The first selected disk's mount point is where the remote drive will be mounted.
             DiscMountForm mountDlg = new DiscMountForm(this[0].mountPoint, _remoteMountManager, _appIconName);
             mountDlg.ShowDialog(_mainContainer.MainForm);
+            mountDlg.Dispose();
         }
     }
 }

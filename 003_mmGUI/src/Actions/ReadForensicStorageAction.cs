@@ -43,6 +43,7 @@ namespace mm.GUI.Actions
             // mount point.
             StorageLogForm logDlg = new StorageLogForm(this[0].mountPoint, _forensicStorageManager, _appIconName);
             logDlg.ShowDialog(_mainContainer.MainForm);
+            logDlg.Dispose();
         }
     }
 }

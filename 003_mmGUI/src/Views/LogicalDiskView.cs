@@ -112,6 +112,7 @@ namespace mm.GUI.Views
         {
             // Set once the form closes; FillList checks it before queueing any update.
             _closed = true;
+            _сontroler.RefreshCollection -= new MountControler.DiskColectionDeleage(FillList);
         }
 
         private void FillList(MountControler.DiskColection col)
