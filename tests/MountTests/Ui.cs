@@ -24,9 +24,15 @@ namespace MountTests
 		/// </summary>
 		public static void StopBanner(Panel panel)
 		{
+			BannerTimer(panel).Dispose();
+		}
+
+		/// <summary>The rotation timer of the banner on panel.</summary>
+		public static System.Threading.Timer BannerTimer(Panel panel)
+		{
 			EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel.Controls[0]);
 			object manager = events[typeof(Control).GetField("ClickEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)].Target;
-			((System.Threading.Timer)manager.GetType().GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager)).Dispose();
+			return (System.Threading.Timer)manager.GetType().GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
 		}
 
 		/// <summary>Program.Start, pressing Later on the registration dialog (asked, when given, is told it showed).</summary>

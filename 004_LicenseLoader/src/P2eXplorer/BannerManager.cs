@@ -82,8 +82,13 @@ namespace P2eXplorer
 
         void Fill(object state)
         {
-            // Runs on a thread-pool thread, so currentIndex and picture.Image are touched off the
-            // UI thread.
+            // The timer runs this on a thread-pool thread; once the panel has a window, the
+            // rotation is posted to the UI thread, where the click reads currentIndex too.
+            if (panel.InvokeRequired)
+            {
+                panel.BeginInvoke(new TimerCallback(Fill), state);
+                return;
+            }
             currentIndex++;
             if (currentIndex == list.Count)
                 currentIndex = 0;
