@@ -66,9 +66,11 @@ namespace dorlafen.Controls
                     if (!_disposed)
                     {
                         _disposed = true;
-                        // Close has to run on the UI thread, so it is posted there instead of
-                        // called from the worker.
-                        _form.BeginInvoke(new ThreadStart(_form.Close));
+                        // The form is ended on the UI thread, so this is posted there instead of
+                        // called from the worker. Setting DialogResult ends ShowDialog like Close
+                        // does, also when a handler posted earlier has a modal form of its own open
+                        // by then: under Mono, a Close taken in that form's loop leaves this one open.
+                        _form.BeginInvoke(new ThreadStart(delegate { _form.DialogResult = System.Windows.Forms.DialogResult.Cancel; }));
                     }
                 }
                 finally

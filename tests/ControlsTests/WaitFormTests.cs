@@ -29,6 +29,29 @@ namespace ControlsTests
 		}
 
 		[Fact]
+		public void FormEndsWhenAWaitPostedByItsWorkerIsStillOpen()
+		{
+			TestResources.Init();
+			DescriptionForm form = new DescriptionForm("blank", "Creating");
+			bool nested = false, stuck = false;
+			System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer();
+			guard.Interval = 5000;
+			guard.Tick += delegate { guard.Stop(); stuck = true; form.DialogResult = System.Windows.Forms.DialogResult.Cancel; };
+			guard.Start();
+			WaitFormHelper.Wait(null, form, new ThreadFuncDelegate(delegate
+			{
+				form.BeginInvoke(new ThreadStart(delegate
+				{
+					WaitFormHelper.Wait(null, new DescriptionForm("blank", "Reading"), new ThreadFuncDelegate(delegate { Thread.Sleep(300); }));
+					nested = true;
+				}));
+			}));
+			guard.Dispose();
+			Assert.True(nested);
+			Assert.False(stuck);
+		}
+
+		[Fact]
 		public void WorkerExceptionIsThrownToTheCaller()
 		{
 			TestResources.Init();

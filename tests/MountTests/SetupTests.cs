@@ -122,7 +122,8 @@ namespace MountTests
 			string agent = null, logical = null, physical = null, info = null;
 			Ui.WhileModal(() => Button(container, "Mount Disk...").PerformClick(), delegate(Form form)
 			{
-				if (!(form is DiscMountForm) || agent != null)
+				// The timer also ticks in the wait its Load shows: act once an agent is listed.
+				if (!(form is DiscMountForm) || agent != null || form.Controls.Find("cbAgents", true)[0].Text == "")
 					return;
 				agent = form.Controls.Find("cbAgents", true)[0].Text;
 				logical = form.Controls.Find("textBox_DiskInfo", true)[0].Text;
