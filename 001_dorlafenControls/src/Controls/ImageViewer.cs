@@ -244,6 +244,9 @@ namespace dorlafen.Controls.Controls
 					workThread= new Thread(new ThreadStart(ShowImageThread));
 					workThread.Start();
 				}
+				else
+					// This run is over; the next request starts its own worker.
+					workThread= null;
 			}
 		}
 

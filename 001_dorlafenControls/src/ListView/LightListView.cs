@@ -92,7 +92,10 @@ namespace dorlafen.Controls.ListView
 		{
 			if(e.Button != MouseButtons.Right)
 				return;
-			ContextMenuStrip strip = new ContextMenuStrip();
+			// The strip shown by the last click is closed by now, so it is released first.
+			if(_lastStrip != null)
+				_lastStrip.Dispose();
+			ContextMenuStrip strip = _lastStrip = new ContextMenuStrip();
 			Cell cell = GetRenderableFromPoint(e.Location) as Cell;
 			if(cell != null && !(cell is GroupRowCell))
 			{
@@ -241,6 +244,7 @@ namespace dorlafen.Controls.ListView
 
 		private IObserver _observer;
 		private IUpdater _updater;
+		private ContextMenuStrip _lastStrip;
 		private bool updating;
 		private TextCellStyle textCellStyle = new TextCellStyle();
 		private ContextMenuStrip contextMenu = new ContextMenuStrip();

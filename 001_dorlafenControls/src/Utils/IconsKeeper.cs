@@ -40,8 +40,10 @@ namespace dorlafen.Controls.Utils
 			{
 				// A failed load is not cached, so each call for a missing icon loads again and
 				// returns -1.
+				// The lists keep their own copies, so the loaded icons are released after the add.
 				if ( !_iconkeys.ContainsKey( name ) )
-					return AddIcon(name, LoadIcon( name ), LoadLargeIcon( name ));
+					using ( Icon icon = LoadIcon( name ), licon = LoadLargeIcon( name ) )
+						return AddIcon(name, icon, licon);
 
 				return (int)_iconkeys[name];					
 			}
