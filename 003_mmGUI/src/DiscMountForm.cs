@@ -296,6 +296,14 @@ namespace mm.GUI
 
         private void btOK_Click(object sender, System.EventArgs e)
         {
+            // With no agent or drive listed there is nothing to mount, so OK does not end the dialog
+            // with OK (Mono still closes it, with Cancel).
+            if (cbSource.SelectedItem == null)
+            {
+                MessageBox.Show(this, "No source is selected to mount", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                DialogResult = DialogResult.None;
+                return;
+            }
             // Mounts the selected drive of the selected agent at _disk. It also passes the
             // physical flag and that agent's session callback.
             WaitFormHelper.Wait(this, new DescriptionForm(_appIcon, "Mount Disk..."),

@@ -503,14 +503,16 @@ namespace mm.GUI
                     {
                         // CreateSubKey opens the key for writing and also creates it if it is
                         // absent.
-                        Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(
-                            _AUTORUN_PATH);
-                        int val = (int)key.GetValue(_AUTORUN_VALUE);
-                        if (val == _DISABLE_AUTORUN)
+                        using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(
+                            _AUTORUN_PATH))
                         {
-                            return false;
+                            int val = (int)key.GetValue(_AUTORUN_VALUE);
+                            if (val == _DISABLE_AUTORUN)
+                            {
+                                return false;
+                            }
+                            return true;
                         }
-                        return true;
                     }
                     catch
                     {
@@ -521,36 +523,39 @@ namespace mm.GUI
                 {
                     try
                     {
-                        Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(
-                            _AUTORUN_PATH);
-
-                        // The restart question comes before the value is written. Choosing Yes
-                        // runs an immediate reboot once the new value is written.
-                        System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(m_mainContainer.MainForm,
-                            "You need to restart your computer for changes to take effect. Do you want to restart now (all mounted images will be unmounted)?",
-                            "Zenvador's P2 eXplorer",
-                            MessageBoxButtons.YesNo,
-                            MessageBoxIcon.Warning);
-
-                        // Any registry or process failure in this block is silently ignored, and
-                        // the checked state is then left unchanged.
-                        if (value)
+                        using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(
+                            _AUTORUN_PATH))
                         {
-                            key.SetValue(_AUTORUN_VALUE, _ENABLE_AUTORUN);
-                        }
-                        else
-                        {
-                            key.SetValue(_AUTORUN_VALUE, _DISABLE_AUTORUN);
-                        }
-                        this.OnCheckedChanged();
 
-                        if (result == System.Windows.Forms.DialogResult.Yes)
-                        {
-                            System.Diagnostics.Process.Start("ShutDown", "/r /t 0");
+                            // The restart question comes before the value is written. Choosing Yes
+                            // runs an immediate reboot once the new value is written.
+                            System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(m_mainContainer.MainForm,
+                                "You need to restart your computer for changes to take effect. Do you want to restart now (all mounted images will be unmounted)?",
+                                "Zenvador's P2 eXplorer",
+                                MessageBoxButtons.YesNo,
+                                MessageBoxIcon.Warning);
+
+                            // Any registry or process failure in this block is reported; after a
+                            // registry failure the checked state is left unchanged.
+                            if (value)
+                            {
+                                key.SetValue(_AUTORUN_VALUE, _ENABLE_AUTORUN);
+                            }
+                            else
+                            {
+                                key.SetValue(_AUTORUN_VALUE, _DISABLE_AUTORUN);
+                            }
+                            this.OnCheckedChanged();
+
+                            if (result == System.Windows.Forms.DialogResult.Yes)
+                            {
+                                System.Diagnostics.Process.Start("ShutDown", "/r /t 0");
+                            }
                         }
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        ControlManager.ErrorObserver.OnError(e);
                     }
 
                 }

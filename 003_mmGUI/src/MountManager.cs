@@ -190,37 +190,46 @@ namespace mm.GUI
             // order.
             ComplexException.Dispatch(_loader, _mountManagerWraper.InitializeMount());
             __log.Info("Initializeded mount module as local");
-            if (fLocal)
+            try
             {
-                __log.Info("Loading mount module as local");
-                // Only the local constructor receives the writable-mode callback; the service
-                // variant never asks it.
-                ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorLocal(addDel, refreshDel, deleteDel, canUseWritableModeDel, ref self));
-                __log.Info("Loaded mount module as local");
+                if (fLocal)
+                {
+                    __log.Info("Loading mount module as local");
+                    // Only the local constructor receives the writable-mode callback; the service
+                    // variant never asks it.
+                    ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorLocal(addDel, refreshDel, deleteDel, canUseWritableModeDel, ref self));
+                    __log.Info("Loaded mount module as local");
+                }
+                else
+                {
+                    __log.Info("Loading mount module as service");
+                    ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorService(addDel, refreshDel, deleteDel, ref self));
+                    __log.Info("Loaded mount module as service");
+                }
+                // A null handle means every later call that passes self would fail, so construction
+                // stops here.
+                if (self == IntPtr.Zero) throw new Exception("Can't load mount manager");
+                ComplexException.Dispatch(_loader, _mountManagerWraper.MountDriverIsPresent(self, ref m_driver_is_present));
+                if (!m_driver_is_present)
+                {
+                    __log.Info("Unloading mount module");
+                    ComplexException.Dispatch(_loader, _mountManagerWraper.Destructor(self));
+                    __log.Info("Unloaded mount module");
+                    return;
+                }
+                bool fValidVersion = false;
+                // The native side checks its protocol against ver.ProtocolVersion.Number and answers
+                // through fValidVersion; a mismatch aborts construction.
+                ComplexException.Dispatch(_loader, _mountManagerWraper.CheckVersion(self, ver.ProtocolVersion.Number, ref fValidVersion));
+                if (!fValidVersion) throw new Exception("Invalid protocol version");
+                ComplexException.Dispatch(_loader, _mountManagerWraper.RefreshLogicalDisks(self));
             }
-            else
+            catch
             {
-                __log.Info("Loading mount module as service");
-                ComplexException.Dispatch(_loader, _mountManagerWraper.CounstructorService(addDel, refreshDel, deleteDel, ref self));
-                __log.Info("Loaded mount module as service");
+                // A failed construction releases the instance, the module and the DLL.
+                Dispose();
+                throw;
             }
-            // A null handle means every later call that passes self would fail, so construction
-            // stops here.
-            if (self == IntPtr.Zero) throw new Exception("Can't load mount manager");
-            ComplexException.Dispatch(_loader, _mountManagerWraper.MountDriverIsPresent(self, ref m_driver_is_present));
-            if (!m_driver_is_present)
-            {
-                __log.Info("Unloading mount module");
-                ComplexException.Dispatch(_loader, _mountManagerWraper.Destructor(self));
-                __log.Info("Unloaded mount module");
-                return;
-            }
-            bool fValidVersion = false;
-            // The native side checks its protocol against ver.ProtocolVersion.Number and answers
-            // through fValidVersion; a mismatch aborts construction.
-            ComplexException.Dispatch(_loader, _mountManagerWraper.CheckVersion(self, ver.ProtocolVersion.Number, ref fValidVersion));
-            if (!fValidVersion) throw new Exception("Invalid protocol version");
-            ComplexException.Dispatch(_loader, _mountManagerWraper.RefreshLogicalDisks(self));
         }
 
         public event EventHandler HasSourceChanged;
