@@ -3,7 +3,7 @@
  * the name of its icon (001:Utils/TypeConvertor.cs, MagicConvertor). The real module is not
  * available; this one knows no type and answers NULL for every code, which the caller reads as
  * an empty name and so shows the "unknown" icon.
- * Built by 001_dorlafenControls/dorlafenControls.csproj as libRPCNative.so.
+ * Built by dorlafen.Controls/dorlafenControls.csproj as libRPCNative.so.
  */
 #include <stddef.h>
 

@@ -3,7 +3,7 @@
  * (001:Controls/ListViewImagePreview.cs). Under Mono the window system is emulated and has no
  * update region to validate, so the stand-in only reports success; the caller then invalidates
  * what it wants repainted.
- * Built by 001_dorlafenControls/dorlafenControls.csproj as libuser32.so.
+ * Built by dorlafen.Controls/dorlafenControls.csproj as libuser32.so.
  */
 typedef struct { int left, top, right, bottom; } RECT;
 
