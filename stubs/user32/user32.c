@@ -1,6 +1,6 @@
 /*
  * Stand-in for the one Windows user32 call the controls make: ValidateRect
- * (001:Controls/ListViewImagePreview.cs). Under Mono the window system is emulated and has no
+ * (dorlafen.Controls/src/Controls/ListViewImagePreview.cs). Under Mono the window system is emulated and has no
  * update region to validate, so the stand-in only reports success; the caller then invalidates
  * what it wants repainted.
  * Built by dorlafen.Controls/dorlafenControls.csproj as libuser32.so.
