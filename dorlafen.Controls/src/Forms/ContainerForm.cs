@@ -272,7 +272,7 @@ namespace dorlafen.Controls.Forms {
       public CType GetService<CType>(string name) where CType : class {
          // Returns null for an unknown name, a null entry or the wrong type.
          if(!_listService.ContainsKey(name))return null;
-         object item = (object)_listService[name];
+         object item = _listService[name];
          if(item == null)
             return null;
          if(item is CType)
