@@ -67,9 +67,9 @@ namespace dorlafen.Controls.Utils
 					_largeIconsList.Images.Add(licon);
 					// Index of the image just added. For example, with 3 images already present,
 					// the new key maps to 3.
-					int count  = _imageList.Images.Count - 1;
-					_iconkeys.Add(key, count);
-					return count;
+					int index  = _imageList.Images.Count - 1;
+					_iconkeys.Add(key, index);
+					return index;
 				}
 			}
 		}
