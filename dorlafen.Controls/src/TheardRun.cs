@@ -59,10 +59,8 @@ namespace dorlafen.Controls
             {
                 // _disposed under the lock makes sure only one side, the worker finishing or the
                 // form closing, handles shutdown.
-                bool b = false;
-                try
+                lock (_sync)
                 {
-                    System.Threading.Monitor.Enter(_sync, ref b);
                     if (!_disposed)
                     {
                         _disposed = true;
@@ -73,11 +71,6 @@ namespace dorlafen.Controls
                         _form.BeginInvoke(new ThreadStart(delegate { _form.DialogResult = System.Windows.Forms.DialogResult.Cancel; }));
                     }
                 }
-                finally
-                {
-                    if (b)
-                        System.Threading.Monitor.Exit(_sync);
-                }
             }
         }
 
@@ -87,20 +80,13 @@ namespace dorlafen.Controls
             _form.AfterShowed -= new EventHandler(WaitForm_Load);
             _form.Closing -= new System.ComponentModel.CancelEventHandler(WaitForm_Closing);
 
-            bool b = false;
-            try
+            lock (_sync)
             {
-                System.Threading.Monitor.Enter(_sync, ref b);
                 // A close the worker itself started needs no abort, since the thread is already
                 // finishing.
                 if (_disposed)
                     return;
                 _disposed = true;
-            }
-            finally
-            {
-                if (b)
-                    System.Threading.Monitor.Exit(_sync);
             }
 
             if (_thread != null && _thread.IsAlive)
