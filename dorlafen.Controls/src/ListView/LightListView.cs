@@ -66,17 +66,17 @@ namespace dorlafen.Controls.ListView
 
 			// Each menu item is backed by an action kept in a list, and every handler is wrapped
 			// so its errors are caught.
-			IGUIAction _menuItemColumns = new SimpleGUIAction("GridView.menuItemColumns", "columns", new SafeObjectHandler(new ObjectHandler(OnColumns)));
-			actions.Add(_menuItemColumns);
-			menuItemColumns = new ActionToolStripMenuItem(this, null, _menuItemColumns);
+			IGUIAction columnsAction = new SimpleGUIAction("GridView.menuItemColumns", "columns", new SafeObjectHandler(new ObjectHandler(OnColumns)));
+			actions.Add(columnsAction);
+			menuItemColumns = new ActionToolStripMenuItem(this, null, columnsAction);
 
-			IGUIAction _menuItemFitGrid = new SimpleGUIAction("GridView.menuItemFitGrid", "", new SafeObjectHandler(new ObjectHandler(OnFitGrid)));
-			actions.Add(_menuItemFitGrid);
-			menuItemFitGrid = new ActionToolStripMenuItem(this, null, _menuItemFitGrid);
+			IGUIAction fitGridAction = new SimpleGUIAction("GridView.menuItemFitGrid", "", new SafeObjectHandler(new ObjectHandler(OnFitGrid)));
+			actions.Add(fitGridAction);
+			menuItemFitGrid = new ActionToolStripMenuItem(this, null, fitGridAction);
 
-			IGUIAction _menuItemAllowColumnGroup = new SimpleGUIAction("GridView.menuItemAllowColumnGroup", "", new SafeObjectHandler(new ObjectHandler(OnAllowColumnGroup)));
-			actions.Add(_menuItemAllowColumnGroup);
-			menuItemAllowColumnGroup = new ActionToolStripMenuItem(this, null, _menuItemAllowColumnGroup);
+			IGUIAction allowColumnGroupAction = new SimpleGUIAction("GridView.menuItemAllowColumnGroup", "", new SafeObjectHandler(new ObjectHandler(OnAllowColumnGroup)));
+			actions.Add(allowColumnGroupAction);
+			menuItemAllowColumnGroup = new ActionToolStripMenuItem(this, null, allowColumnGroupAction);
 			contextMenu.Items.AddRange(new ToolStripItem[] { menuItemColumns, menuItemFitGrid, menuItemAllowColumnGroup });
 			contextMenu.Opening += new System.ComponentModel.CancelEventHandler(contextMenu_Opening);
 			DoubleClick += new SafeEventHandler(new EventHandler(ActionListView_DoubleClick));
