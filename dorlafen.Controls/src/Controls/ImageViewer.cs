@@ -158,13 +158,13 @@ namespace dorlafen.Controls.Controls
 		{
 			try
 			{
-				Image temp= null;
+				Image oldImage= null;
 				// The box belongs to the UI thread, so the old image is taken out there.
 				this.Invoke(new EmptyHandler(delegate
 				{
 					if (pictureBox.Image != null)
 					{
-						temp= pictureBox.Image;
+						oldImage= pictureBox.Image;
 						pictureBox.Image= null;
 						pictureBox.SizeMode= PictureBoxSizeMode.StretchImage;
 						pictureBox.Size= new Size(0, 0);
@@ -177,37 +177,37 @@ namespace dorlafen.Controls.Controls
 					throw new Exception("Image size too big. For view this file you can acquire it.");
 
 				// текущий в пам€ть
-				byte[] tb = new byte[maxBlock];
+				byte[] buffer = new byte[maxBlock];
 				for (int read= 0, n= 1; read < maxBlock && n > 0; read+= n)
-					n= current.Read(tb, read, (int)maxBlock - read);
+					n= current.Read(buffer, read, (int)maxBlock - read);
 
-				using (MemoryStream temporary = new MemoryStream(tb))
+				using (MemoryStream temporary = new MemoryStream(buffer))
 				{
 					// When another image is queued, this one is read but not decoded or shown;
 					// ShowNextImage starts the queued one.
 					if (next == null)
 					{
 						// дальше ничего не задано
-						Bitmap b;
+						Bitmap bitmap;
 						try
 						{
-							b = new Bitmap(temporary);
+							bitmap = new Bitmap(temporary);
 							// Mono may return a bitmap for data it cannot decode; reading its size
 							// fails here, not later in the picture box.
-							Size size = b.Size;
+							Size size = bitmap.Size;
 						}
 						catch (Exception )
 						{
 							throw new Exception("File format not supported by ImageViewer, use OIViewer instead");
 						}
 
-						SetNewImage(b);
+						SetNewImage(bitmap);
 					}
 				}
 				// The previous image is disposed only after the new one is in the box.
-				if (temp != null)
+				if (oldImage != null)
 				{
-					temp.Dispose();
+					oldImage.Dispose();
 				}
 				// Reading Handle creates the window handle; BeginInvoke and Invoke throw without
 				// one.
