@@ -84,12 +84,12 @@ namespace dorlafen.Controls.Utils
 		}
 
 		private static void MakeXmlDocumentItems(XmlDocument doc, XmlElement root, 
-			ListView list, IList col)
+			ListView list, IList items)
 		{
 			XmlElement data = doc.CreateElement("data");
 			root.AppendChild(data);
 			
-			for(int i = 0; i < col.Count; i++)
+			for(int i = 0; i < items.Count; i++)
 			{
 				XmlElement record = doc.CreateElement("record");
 				data.AppendChild(record);
@@ -98,7 +98,7 @@ namespace dorlafen.Controls.Utils
 					// Spaces become underscores because XML attribute names cannot contain them;
 					// each column text must still be a valid, distinct name. A column the row has no
 					// sub-item for is written empty.
-					ListViewItem item = col[i] as ListViewItem;
+					ListViewItem item = items[i] as ListViewItem;
 					record.SetAttribute(list.Columns[j].Text.Replace(' ', '_'), 
 						j < item.SubItems.Count ? item.SubItems[j].Text : "");
 				}
@@ -120,12 +120,12 @@ namespace dorlafen.Controls.Utils
 			XmlElement headers = doc.CreateElement("headers");
 			root.AppendChild(headers);
 
-			int i; XmlElement h;
+			int i; XmlElement header;
 			for(i = 0; i < list.Columns.Count; i++)
 			{
-				h = doc.CreateElement("header");
-				headers.AppendChild(h);
-				h.SetAttribute("name", list.Columns[i].Text);
+				header = doc.CreateElement("header");
+				headers.AppendChild(header);
+				header.SetAttribute("name", list.Columns[i].Text);
 			}
 
 			// Every ListType value assigns a collection, so items is not null when passed on.
@@ -149,14 +149,14 @@ namespace dorlafen.Controls.Utils
 
 		private static void Transform(Stream output, string xsl_file, XmlDocument doc)
 		{
-			XslTransform x = new XslTransform();
+			XslTransform transform = new XslTransform();
 			// The stylesheet is looked up beside the executing assembly, not the current
 			// directory.
-			x.Load(Path.GetDirectoryName(
+			transform.Load(Path.GetDirectoryName(
 				Assembly.GetExecutingAssembly().Location) + 
 				Path.DirectorySeparatorChar + xsl_file);
 
-			x.Transform(doc, null, output, null);
+			transform.Transform(doc, null, output, null);
 		}
 	}
 }
