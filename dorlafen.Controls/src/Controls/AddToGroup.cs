@@ -147,8 +147,7 @@ namespace dorlafen.Controls.Controls
 		/// </summary>
 		void OnSizeChanged(object sender, EventArgs e)
 		{
-			Size size = this.Size;
-			if(size.Width < 50)
+			if(this.Size.Width < 50)
 				this.Width = 50;
 			if(this.Size.Height < 50)
 				this.Height = 50;
