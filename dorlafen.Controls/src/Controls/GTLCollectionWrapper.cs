@@ -124,18 +124,18 @@ namespace dorlafen.Controls.Controls
 				this.NodeRemoved( node );
 			}
 		}
-		public new void RemoveAt( int x )
+		public new void RemoveAt( int index )
 		{
 			// The node is read before removal so it can be passed to the event; an out-of-range
 			// index throws before anything changes.
-			GTLTreeNode node = treeNodes[ x ];
+			GTLTreeNode node = treeNodes[ index ];
 			// If the node does not implement IBaseTreeNode, NodeRemoved receives null.
-			IBaseTreeNode _node = node as IBaseTreeNode;
-			treeNodes.RemoveAt( x );
+			IBaseTreeNode baseNode = node as IBaseTreeNode;
+			treeNodes.RemoveAt( index );
 
 			if ( this.NodeRemoved != null )
 			{
-				this.NodeRemoved( _node );
+				this.NodeRemoved( baseNode );
 			}
 		}
 		#endregion
