@@ -10,7 +10,7 @@ namespace mm.GUI.Actions
     {
         string _appIcon;
         bool _fShowOpenView;
-        MountControler _сontroler;
+        MountControler _controler;
         IMainContainer _mainContainer;
         IMountManager _mountManager;
 
@@ -18,12 +18,12 @@ namespace mm.GUI.Actions
         /// <summary>
         /// fShowOpenView is passed straight through to each new LogicalDiskView.
         /// </summary>
-        public OpenViewActions(MountControler сontroler, string appIcon, IMainContainer mainContainer, bool fShowOpenView, IMountManager mountManager)
+        public OpenViewActions(MountControler controler, string appIcon, IMainContainer mainContainer, bool fShowOpenView, IMountManager mountManager)
             :base("Mounted Disk Viewer", "mountdisk", "View")
         {
             _appIcon = appIcon;
             _fShowOpenView = fShowOpenView;
-            _сontroler = сontroler;
+            _controler = controler;
             _mainContainer = mainContainer;
 
             _mountManager = mountManager;
@@ -54,7 +54,7 @@ namespace mm.GUI.Actions
                                 " Please install the p2eemnt driver", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                      return;
                 }
-                view = new LogicalDiskView(_mainContainer, _appIcon, _сontroler, _fShowOpenView);
+                view = new LogicalDiskView(_mainContainer, _appIcon, _controler, _fShowOpenView);
                 // The name must match the key other actions use to look the view up.
                 view.Name = "LogicalDiskView";
                 // Closing the view from any path (this action or the window's own close button)

@@ -13,7 +13,7 @@ namespace mm.GUI.Views
 
         private dorlafen.Controls.Forms.SelectedItemChangedHandler m;
         
-        private MountControler _сontroler;
+        private MountControler _controler;
         
         private bool _closed = false;
 
@@ -87,9 +87,9 @@ namespace mm.GUI.Views
             }
         }
 
-        public LogicalDiskView(dorlafen.Controls.Forms.IMainContainer mainContainer, String _appIcon, MountControler сontroler, bool fCloseButton)
+        public LogicalDiskView(dorlafen.Controls.Forms.IMainContainer mainContainer, String _appIcon, MountControler controler, bool fCloseButton)
         {
-            _сontroler = сontroler;
+            _controler = controler;
    
             InitializeComponent();
             this.Icon = dorlafen.Controls.Common.ControlManager.IconsKeeper.GetIcon(_appIcon);
@@ -112,7 +112,7 @@ namespace mm.GUI.Views
         {
             // Set once the form closes; FillList checks it before queueing any update.
             _closed = true;
-            _сontroler.RefreshCollection -= new MountControler.DiskColectionDeleage(FillList);
+            _controler.RefreshCollection -= new MountControler.DiskColectionDeleage(FillList);
         }
 
         private void FillList(MountControler.DiskColection col)
@@ -149,8 +149,8 @@ namespace mm.GUI.Views
             list_disk.Enabled = false;
             // The handler is attached before Refresh so that the results of this first refresh
             // reach FillList.
-            _сontroler.RefreshCollection += new MountControler.DiskColectionDeleage(FillList);
-            _сontroler.Refresh();
+            _controler.RefreshCollection += new MountControler.DiskColectionDeleage(FillList);
+            _controler.Refresh();
             list_disk.Enabled = true;
         }
 
