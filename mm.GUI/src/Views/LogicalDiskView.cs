@@ -11,7 +11,7 @@ namespace mm.GUI.Views
         private System.ComponentModel.IContainer components;
         private dorlafen.Controls.ListView.LightListView list_disk;
 
-        private dorlafen.Controls.Forms.SelectedItemChangedHandler m;
+        private dorlafen.Controls.Forms.SelectedItemChangedHandler selectedItemChanged;
         
         private MountControler _controler;
         
@@ -70,9 +70,9 @@ namespace mm.GUI.Views
             // Synchronized accessors lock on this instance, so adding and removing listeners from
             // different threads do not lose one another's changes.
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            add { m += value; }
+            add { selectedItemChanged += value; }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            remove { m -= value; }
+            remove { selectedItemChanged -= value; }
         }
 
         public bool CloseControl
@@ -104,7 +104,7 @@ namespace mm.GUI.Views
         private void list_disk_SelectionChanged(object sender, EventArgs e)
         {
             // Listeners receive the list's current selection, which may be null.
-            if (m!=null) m(SelectedItem);
+            if (selectedItemChanged!=null) selectedItemChanged(SelectedItem);
             list_disk.AdjustScrollBars();
         }
 
