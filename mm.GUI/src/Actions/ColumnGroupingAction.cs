@@ -13,22 +13,22 @@ namespace mm.GUI.Actions
     {
         IMainContainer mainContainer = null;
         LightListView _list = null;
-        private bool flag;
+        private bool fChecked;
         public ColumnGroupingAction(IMainContainer mainContainer)
             : base("Columns Grouping", "", "View")
         {
-            this.flag = false;
+            this.fChecked = false;
             this.mainContainer = mainContainer;
         }
 
         protected override bool IsChecked()
         {
-            return flag;
+            return fChecked;
         }
 
         public override void Do(object obj)
         {
-            this.flag = !this.flag;
+            this.fChecked = !this.fChecked;
             OnCheckedChanged();
             // Passing false to GetOpenView suggests the view is not created; if it is not open,
             // the dereference throws.

@@ -8,22 +8,22 @@ namespace mm.GUI.Actions
     {
         IMainContainer mainContainer;  
         LightListView _list;
-        bool flag;
+        bool fChecked;
         public FitGridAction(IMainContainer mainContainer)
             :base("Fit Grid", "", "View")
         {
-            this.flag = false;
+            this.fChecked = false;
             this.mainContainer = mainContainer;
         }
         protected override bool IsChecked()
         {
-            return flag;
+            return fChecked;
         }
         public override void Do(object obj)
         {
             // Toggles the checked state before fitting, so the menu item shows as checked on every
             // second invocation regardless of the grid's actual state.
-            flag = !flag;
+            fChecked = !fChecked;
             OnCheckedChanged();
 
             // Passes false here, unlike the other actions that pass true; the LogicalDiskView must
