@@ -25,11 +25,11 @@ namespace mm.GUI.Actions
             // alone.
             for (int i = 0; i < this.Lenght; i++)
             {
-                Disk bagDisk = this[i];
+                Disk disk = this[i];
 
-                if (bagDisk.sourceType != SourceType.Storage &&
-                    bagDisk.sourceType != SourceType.Plugin &&
-                    bagDisk.sourceType != SourceType.Remote)
+                if (disk.sourceType != SourceType.Storage &&
+                    disk.sourceType != SourceType.Plugin &&
+                    disk.sourceType != SourceType.Remote)
                 {
                     return false;
                 }

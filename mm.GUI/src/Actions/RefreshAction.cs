@@ -37,8 +37,8 @@ namespace mm.GUI.Actions
         /// </summary>
         protected override bool IsEnable()
         {
-            Views.LogicalDiskView lst = _mainContainer.GetOpenView<GUI.Views.LogicalDiskView>("LogicalDiskView", true);
-            if(lst==null)
+            Views.LogicalDiskView view = _mainContainer.GetOpenView<GUI.Views.LogicalDiskView>("LogicalDiskView", true);
+            if(view==null)
                 return false;
 
             return true;
