@@ -90,7 +90,7 @@ namespace mm.GUI
             this.btCancel.Size = new System.Drawing.Size(75, 23);
             this.btCancel.TabIndex = 6;
             this.btCancel.Text = "Cancel";
-            this.btCancel.Click += (EventHandler)new SafeEventHandler(this.btCancel_Click);
+            this.btCancel.Click += new SafeEventHandler(this.btCancel_Click);
             // 
             // btOK
             // 
@@ -101,7 +101,7 @@ namespace mm.GUI
             this.btOK.Size = new System.Drawing.Size(75, 23);
             this.btOK.TabIndex = 5;
             this.btOK.Text = "OK";
-            this.btOK.Click += (EventHandler)new SafeEventHandler(this.btOK_Click);
+            this.btOK.Click += new SafeEventHandler(this.btOK_Click);
             // 
             // lb_path
             // 

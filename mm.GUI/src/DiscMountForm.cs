@@ -49,13 +49,13 @@ namespace mm.GUI
             this.Text = ControlManager.LanguageManager.GetHeader("DiskMount.FormCaption");
             // Handlers are attached after InitializeComponent. Setting rbLogical.Checked there
             // therefore does not call ReadDisk before any agent is listed.
-            cbSource.SelectedIndexChanged += (EventHandler)new SafeEventHandler(new System.EventHandler(cbSource_SelectedIndexChanged));
-            cbAgents.SelectedIndexChanged += (EventHandler)new SafeEventHandler(new EventHandler(cbAgents_SelectedIndexChanged));
-            rbLogical.CheckedChanged += (EventHandler)new SafeEventHandler(new EventHandler(rbLogical_CheckedChanged));
+            cbSource.SelectedIndexChanged += new SafeEventHandler(new System.EventHandler(cbSource_SelectedIndexChanged));
+            cbAgents.SelectedIndexChanged += new SafeEventHandler(new EventHandler(cbAgents_SelectedIndexChanged));
+            rbLogical.CheckedChanged += new SafeEventHandler(new EventHandler(rbLogical_CheckedChanged));
             // Both radio buttons share one handler. A switch raises CheckedChanged on both
             // buttons, so the source list is read twice.
-            rbPhysical.CheckedChanged += (EventHandler)new SafeEventHandler(new EventHandler(rbLogical_CheckedChanged));
-            this.Load += (EventHandler)new SafeEventHandler(new System.EventHandler(this.DiscMountForm_Load));
+            rbPhysical.CheckedChanged += new SafeEventHandler(new EventHandler(rbLogical_CheckedChanged));
+            this.Load += new SafeEventHandler(new System.EventHandler(this.DiscMountForm_Load));
         }
 
         void cbSource_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -140,7 +140,7 @@ namespace mm.GUI
             this.btOK.Size = new System.Drawing.Size(75, 23);
             this.btOK.TabIndex = 1;
             this.btOK.Text = "OK";
-            this.btOK.Click += (EventHandler)new SafeEventHandler(new System.EventHandler(this.btOK_Click));
+            this.btOK.Click += new SafeEventHandler(new System.EventHandler(this.btOK_Click));
             // 
             // btCancel
             // 

@@ -37,7 +37,7 @@ namespace mm.GUI.Actions
         {            
             try
             {
-                WaitFormHelper.Wait((IWin32Window)_mainContainer.MainForm, 
+                WaitFormHelper.Wait(_mainContainer.MainForm, 
                     new DescriptionForm(_appIconName, "Disks unmounting is in progress"),
                     _mountManager.UnmountAll);
             }
@@ -47,7 +47,7 @@ namespace mm.GUI.Actions
                     "One or more local disks are currently in use. Do you really want to unmount all disks?",
                         "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Warning))
                 {
-                    WaitFormHelper.Wait((IWin32Window)_mainContainer.MainForm,
+                    WaitFormHelper.Wait(_mainContainer.MainForm,
                         new DescriptionForm(_appIconName, "All disk forced unmounting in progress"), 
                             _mountManager.UnmountAlAnyway);
                 }
