@@ -345,7 +345,7 @@ namespace mm.GUI
             Dispose();
         }
 
-        #region Delegate defILinitions
+        #region Delegate definitions
 
         #region DestructorDelegate
         /// <summary>
