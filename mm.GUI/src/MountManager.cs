@@ -182,7 +182,7 @@ namespace mm.GUI
             addDel = AddDiskFunc;
             refreshDel = RefreshFunc;
             deleteDel = DiskUnmontedFunc;
-            canUseWritableModeDel = CanUseWritableModeDel;
+            canUseWritableModeDel = CanUseWritableModeFunc;
             _mountManagerWraper = new MountManagerWraper(_loader);
             
             __log.Info("Initializing mount module");
@@ -239,7 +239,7 @@ namespace mm.GUI
                 HasSourceChanged(sender, e);
         }
 
-        private bool CanUseWritableModeDel()
+        private bool CanUseWritableModeFunc()
         {
             // With no subscriber, writable mode is refused by default.
             return canUseWritableModeHandlers != null ? canUseWritableModeHandlers() : false;
