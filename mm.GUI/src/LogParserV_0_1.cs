@@ -18,7 +18,7 @@ namespace mm.GUI
 
         const string FILE_INFO = "FileInfo";
         
-        const string DATA = "Date";
+        const string DATE = "Date";
         const string MESSAGE = "Message";
 
         const string PATH = "Path";
@@ -74,7 +74,7 @@ namespace mm.GUI
             node.FullMessage = mess;
 
             // LogInfo
-            node.Date = FindParameter(mess, DATA);
+            node.Date = FindParameter(mess, DATE);
             node.Message = FindParameter(mess, MESSAGE);
 
             return node;
@@ -101,7 +101,7 @@ namespace mm.GUI
             // FileInfo
             node.IsFile = true;
 
-            node.Date = FindParameter(mess, DATA);
+            node.Date = FindParameter(mess, DATE);
             node.FileName = FindParameter(mess, PATH);
             node.MD5 = FindParameter(mess, MD5);
             node.SHA1 = FindParameter(mess, SHA1);
