@@ -38,7 +38,7 @@ namespace LANNERIX.Framework.GUI
 			}
 			set
 			{
-				this.items[index]	= (ICommandBar)value;
+				this.items[index]	= value;
 			}
 		}
 	

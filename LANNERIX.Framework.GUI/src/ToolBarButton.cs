@@ -29,7 +29,7 @@ namespace LANNERIX.Framework.GUI
 			}
 			set
 			{
-				items[index]	= (ICommandBarItem)value;
+				items[index]	= value;
 			}
 		}
 		
