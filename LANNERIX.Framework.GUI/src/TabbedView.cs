@@ -87,8 +87,7 @@ namespace LANNERIX.Framework.GUI
 				
 				if(content.Pane != null)
 				{
-					ViewGroup viewGroup = new ViewGroup((IView)content);
-					return viewGroup;
+					return new ViewGroup((IView)content);
 				}
 			}
 			

@@ -116,8 +116,7 @@ namespace LANNERIX.Framework.GUI
 				
 				if(content.Pane != null)
 				{
-					ViewGroup viewGroup = new ViewGroup((IView)content);
-					return viewGroup;
+					return new ViewGroup((IView)content);
 				}
 			}
 			
@@ -127,14 +126,12 @@ namespace LANNERIX.Framework.GUI
 		public ViewGroup GetActiveViewGroup()
 		{
 			// The group wraps whichever pane is active, which may be null when no pane is active.
-			ViewGroup viewGroup = new ViewGroup(panel.ActivePane);
-			return viewGroup;
+			return new ViewGroup(panel.ActivePane);
 		}
 		
 		public ViewGroup GetViewGroupOfActiveView()
 		{
-			ViewGroup viewGroup = new ViewGroup(panel.ActiveDocumentPane);
-			return viewGroup;
+			return new ViewGroup(panel.ActiveDocumentPane);
 		}
 
 		#region ITabbedView Members

@@ -17,8 +17,7 @@ namespace LANNERIX.Framework.GUI
 			// Only a content that is already docked in a pane yields a group.
 			if(this.Pane!=null)
 			{
-				ViewGroup viewGroup = new ViewGroup(this);
-				return viewGroup;
+				return new ViewGroup(this);
 			}
 			
 			return null;
