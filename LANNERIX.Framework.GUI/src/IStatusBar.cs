@@ -92,8 +92,8 @@ namespace LANNERIX.Framework.GUI
 			get;
 			set;
 		}
-		void Add(ICommandBarItem commandBar);
-		void Remove(ICommandBarItem commandBar);
+		void Add(ICommandBarItem commandBarItem);
+		void Remove(ICommandBarItem commandBarItem);
 	}
 
 	#endregion
