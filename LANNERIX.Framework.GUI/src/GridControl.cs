@@ -83,9 +83,9 @@ namespace LANNERIX.Framework.GUI
 		/**
 		*	Creates a cell link object.
 		*/
-		private CellLink CreateCellLink(object ObjectArg, ICellModel m_CellEditor)
+		private CellLink CreateCellLink(object value, ICellModel cellModel)
 		{
-			Cell cell			= new CellLink(ObjectArg);
+			Cell cell			= new CellLink(value);
 			
 			UpdateCellProperties(ref cell);
 			
@@ -95,9 +95,9 @@ namespace LANNERIX.Framework.GUI
 		/**
 		*	Creates a cell object.
 		*/
-		private Cell CreateCell(object ObjectArg, ICellModel m_CellEditor)
+		private Cell CreateCell(object value, ICellModel cellModel)
 		{
-			Cell cell			= new Cell(ObjectArg);
+			Cell cell			= new Cell(value);
 			
 			UpdateCellProperties(ref cell);
 			
