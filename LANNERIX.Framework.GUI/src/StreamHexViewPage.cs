@@ -15,7 +15,7 @@ namespace LANNERIX.Framework.GUI
 	/// </summary>
 	public class StreamHexViewPage : ViewContent, IView, IContainerItem
 	{
-		private global::TarpanNET.Controls.StreamHexView streamHexView;
+		private TarpanNET.Controls.StreamHexView streamHexView;
 
 		public StreamHexViewPage()
 		{

@@ -17,7 +17,7 @@ namespace LANNERIX.Framework.GUI
 		/// <summary>
 		/// Fills the page, so it resizes with the dock pane.
 		/// </summary>
-		private global::System.Windows.Forms.TreeView treeView;
+		private System.Windows.Forms.TreeView treeView;
 
 		public TreeViewPage()
 		{
