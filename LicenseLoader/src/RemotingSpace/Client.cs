@@ -8,7 +8,7 @@ namespace RemotingSpace
 	{
 		private static log4net.ILog ___log;
 
-		p2xServer obj;
+		p2xServer server;
 		/// <summary>
 		/// Connects to the IPC server that Server registers; both must use the same port name and
 		/// object URI.
@@ -22,13 +22,13 @@ namespace RemotingSpace
 			ChannelServices.RegisterChannel(clientChannel);
 
 			// get proxy to remote object
-			obj = (p2xServer)Activator.GetObject(typeof(p2xServer), "ipc://IPChannelName/ExplorerRemoteObj");
+			server = (p2xServer)Activator.GetObject(typeof(p2xServer), "ipc://IPChannelName/ExplorerRemoteObj");
 			
 			___log = log4net.LogManager.GetLogger(typeof(MountManager.Program).Name);
 
 			// GetObject returns a proxy without contacting the server, so a missing server shows
 			// up only when a call is made.
-			if (obj == null)
+			if (server == null)
 			{
 				___log.Info("Could not locate server");
 				return;
@@ -37,7 +37,7 @@ namespace RemotingSpace
 		}
 		public void SentShellImagePath(String imagePath)
 		{
-			obj.SentShellImagePath(imagePath);
+			server.SentShellImagePath(imagePath);
 		}
 	}
 }
