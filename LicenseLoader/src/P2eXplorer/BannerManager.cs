@@ -77,7 +77,7 @@ namespace P2eXplorer
         {
             // Marshals onto the UI thread and returns, so the click handler does not wait for the
             // browser to start.
-            panel.BeginInvoke(new ThreadStart(LickGo));
+            panel.BeginInvoke(new ThreadStart(OpenLink));
         }
 
         void Fill(object state)
@@ -96,11 +96,11 @@ namespace P2eXplorer
 
         }
 
-        void LickGo()
+        void OpenLink()
         {
             try
             {
-                // Opens whatever banner is current when LickGo runs, which may differ from the one
+                // Opens whatever banner is current when OpenLink runs, which may differ from the one
                 // clicked if the timer fired in between.
                 Process.Start(list[currentIndex].url);
             }

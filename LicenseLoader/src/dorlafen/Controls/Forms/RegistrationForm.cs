@@ -275,10 +275,10 @@ namespace dorlafen.Controls.Forms
 		{
 			// Deferred to the UI message loop so the link handler returns before the browser
 			// starts.
-			this.BeginInvoke(new ThreadStart(LickGo));
+			this.BeginInvoke(new ThreadStart(OpenLink));
 		}
 
-		void LickGo()
+		void OpenLink()
 		{
 			try
 			{
