@@ -68,8 +68,7 @@ namespace P2eXplorer
             // the first image shown is quickly replaced.
             Fill(null);
 
-            TimerCallback tcb = new TimerCallback(Fill);
-            timer = new System.Threading.Timer(tcb, null, 0, 20000);
+            timer = new System.Threading.Timer(new TimerCallback(Fill), null, 0, 20000);
 
         }
 
