@@ -135,7 +135,7 @@ namespace dorlafen.Controls.Controls
 				if (workThread != null && workThread.IsAlive)
 				{
 					// в работе уже есть рисунок, нужно приватно зарезервировать 
-					// место дл€ следующего
+					// место для следующего
 					next= image;
 				}
 				else
@@ -176,7 +176,7 @@ namespace dorlafen.Controls.Controls
 				if (maxBlock > ImageViewer.MaxImageSize)
 					throw new Exception("Image size too big. For view this file you can acquire it.");
 
-				// текущий в пам€ть
+				// текущий в память
 				byte[] buffer = new byte[maxBlock];
 				for (int read= 0, n= 1; read < maxBlock && n > 0; read+= n)
 					n= current.Read(buffer, read, (int)maxBlock - read);
